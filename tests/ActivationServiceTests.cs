@@ -50,3 +50,23 @@ namespace MileZa.Tests
         }
     }
 }
+
+namespace MileZa.Tests
+{
+    /// <summary>
+    /// Auto-activation as the window's licence checks reach it.
+    /// </summary>
+    public class AutoActivationTests
+    {
+        [Fact]
+        public void AWellFormedKeyIsRefusedWithTheServicesError()
+        {
+            var activation = new Ekc.AutoActivation();
+            var keyCheck = new Ekc.KeyCheck(0u, 0, 0, 0, "YOUR_SOFTWARE_ID", typeof(AutoActivationTests).Assembly.Location);
+
+            Assert.False(activation.AutoActivate(keyCheck, "AB12-CD34-EF56-GH78-IJ90"));
+            Assert.Equal(Lanrarix.Server.Service.RefusedCode, activation.ErrCode);
+            Assert.NotEqual(0, activation.GetProductStatus("AB12-CD34-EF56-GH78-IJ90").ErrorCode);
+        }
+    }
+}
