@@ -14,14 +14,11 @@ using MileZa.Models;
 using Hardcodet.Wpf.TaskbarNotification;
 using System.Web;
 using MileZa.ModelHelper;
-using MileZa.ModelHelper.Constants;
-using MileZa.SDK.DAO;
+using static MileZa.ModelHelper.Constants;
 using MileZa.SDK.Model;
-using MyLibrary;
 using System.Windows.Documents.Serialization;
 using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
-using MileZa.ModelHelper.Enums;
 using System.Windows.Interop;
 using Microsoft.Win32;
 using System.Data;
@@ -30,7 +27,6 @@ using System.Windows.Resources;
 using System.Reflection;
 using MileZa.SDK;
 using System.IO;
-using MileZa.ModelHelper.Webroot;
 using System.Security.Principal;
 #endregion
 
@@ -130,7 +126,7 @@ namespace MileZa
                 if (isSignal == 0)
                 {
                     EnumHelper.MIDALINVersion midalinOldVersion = MIDALINVersion;
-                    MIDALINVersion = midalinHelper.ProcessActivationKeyFromRegistry(regUpdatePath, regDisableSettings, MIDALINVersion, GetGACDParameters(), this);
+                    MIDALINVersion = midalinHelper.ProcessActivationKeyFromRegistry(Kc, Aa, MIDALINVersion, GetGACDParameters(), this);
                     // Only a move from FreeUnlimited or Unlicensed to Basic turns masking on for
                     // every browser. Any other change only updates the stored version.
                     if ((midalinOldVersion == EnumHelper.MIDALINVersion.FreeUnlimited || midalinOldVersion == EnumHelper.MIDALINVersion.Unlicensed) && MIDALINVersion == EnumHelper.MIDALINVersion.Basic)
@@ -622,7 +618,7 @@ namespace MileZa
 
             try
             {
-                if (IESchedulerOption != SchedulerOptions.None)
+                if (IESchedulerOption != SchedulerOptions.Never)
                 {
                     // Data is not cleared while IE is running. The user gets a notification
                     // instead, and the count stays 0.
@@ -720,7 +716,7 @@ namespace MileZa
 
             try
             {
-                if (EdgeSchedulerOption != SchedulerOptions.None)
+                if (EdgeSchedulerOption != SchedulerOptions.Never)
                 {
                     // Data is not cleared while Edge is running. The user gets a notification
                     // instead, and the count stays 0.

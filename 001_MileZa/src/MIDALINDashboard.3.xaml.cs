@@ -65,9 +65,9 @@ namespace MileZa
 
             try
             {
-                // With NEVER nothing is cleared, totalCookiesCleared stays 0, and the second block
+                // With Never nothing is cleared, totalCookiesCleared stays 0, and the second block
                 // writes nothing.
-                if(CHSchedulerOption != SchedulerOptions.NEVER)
+                if(CHSchedulerOption != SchedulerOptions.Never)
                 {
                     // While Chrome is running, the user gets a balloon instead and no data is
                     // touched on this run.
@@ -157,8 +157,8 @@ namespace MileZa
 
             try
             {
-                // Same rule as Chrome: NEVER means no clearing and no totals written.
-                if(FFSchedulerOption != SchedulerOptions.NEVER)
+                // Same rule as Chrome: Never means no clearing and no totals written.
+                if(FFSchedulerOption != SchedulerOptions.Never)
                 {
                     // Clearing is skipped while Firefox is running.
                     if (allFilesPath.Contains("firefox.exe"))
@@ -232,8 +232,8 @@ namespace MileZa
 
             try
             {
-                // Same rule as Chrome: NEVER means no clearing and no totals written.
-                if (OperaSchedulerOption != SchedulerOptions.NEVER)
+                // Same rule as Chrome: Never means no clearing and no totals written.
+                if (OperaSchedulerOption != SchedulerOptions.Never)
                 {
                     // Clearing is skipped while Opera is running.
                     if (allFilesPath.Contains("opera.exe"))

@@ -26,7 +26,7 @@ namespace MileZa
         {
             try
             {
-                if (SDK.Helper.Helper.IsSupportedMIDALINVersion())
+                if (midalinHelper.IsSupportedVelrarenVersion())
                 {
                     // This runs on a worker task so the click returns at once, and the catch below
                     // does not see its exceptions.

@@ -18,8 +18,7 @@ using Helper = MileZa.ModelHelper.Helper;
 
 using MileZa.SDK.Helper;
 using MileZa.ModelHelper;
-using MileZa.ModelHelper.Constants;
-using MileZa.ModelHelper.Views;
+using static MileZa.ModelHelper.Constants;
 using MileZa.SDK;
 using MileZa.Models;
 using System.Xaml;
@@ -28,10 +27,7 @@ using SDK = MileZa.SDK;
 using EnumHelper = MileZa.ModelHelper.EnumHelper;
 using ApplicationConst = MileZa.ModelHelper.Constants.ApplicationConst;
 using ConfigKey = MileZa.ModelHelper.Constants.ConfigKey;
-using AttachedWindowKey = MileZa.ModelHelper.Constants.AttachedWindowKey;
-using MyLibrary.ConfigurationSection;
 using System.Management;
-using ATPContractDLL;
 
 
 namespace MileZa
@@ -137,7 +133,7 @@ namespace MileZa
                                   ContinueWith(
                                     prev =>
                                     {
-                                        if (MIDALINVersion != MIDALINVersion.FreeLimited)
+                                        if (MIDALINVersion != EnumHelper.MIDALINVersion.FreeLimited)
                                         {
                                             CHSchedulerOption = (SchedulerOptions)prev.Result.CookieClearSchedulerCH;
                                             FFSchedulerOption = (SchedulerOptions)prev.Result.CookieClearSchedulerFF;

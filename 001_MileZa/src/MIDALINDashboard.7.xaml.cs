@@ -1,9 +1,8 @@
 using MileZa.CustomControl;
 using MileZa.ModelHelper;
-using MileZa.ModelHelper.Constants;
-using MileZa.ModelHelper.EnumHelper;
+using static MileZa.ModelHelper.Constants;
+using static MileZa.ModelHelper.EnumHelper;
 using MileZa.Models;
-using CalriVo_sdk;
 using Lanrarix;
 using Hardcodet.Wpf.TaskbarNotification;
 using Microsoft.Win32;
@@ -519,7 +518,7 @@ namespace MileZa
         /// <summary>
         /// The returned version replaces MIDALINVersion, and the current version is passed in.
         /// </summary>
-        private void ProcessActivationKey() => MIDALINVersion = midalinHelper.ProcessActivationKeyFromRegistry(CurrentActivationKey, RegistryNoOfIterationCount, MIDALINVersion, GetGACDParameters(), this);
+        private void ProcessActivationKey() => MIDALINVersion = midalinHelper.ProcessActivationKeyFromRegistry(Kc, Aa, MIDALINVersion, GetGACDParameters(), this);
 
         private void StartActivationListener(Task prev)
         {

@@ -119,11 +119,11 @@ namespace MileZa
                     UpdateBrowserCookieSchedulerOption(value, Constants.ConfigKey.CookieClearIntervalIE);
 
                     // Scheduled clearing runs only for editions other than FreeLimited and Basic.
-                    // For those two editions, or when the option is Off, the timer is stopped, but
+                    // For those two editions, or when the option is Never, the timer is stopped, but
                     // the chosen option is still saved above.
                     if (MIDALINVersion != EnumHelper.MIDALINVersion.FreeLimited &&
                         MIDALINVersion != EnumHelper.MIDALINVersion.Basic &&
-                        value != SchedulerOptions.Off)
+                        value != SchedulerOptions.Never)
                     {
                         // The interval is set and the timer restarted only on a real change.
                         // Assigning the same value again keeps the running countdown instead of
@@ -132,7 +132,7 @@ namespace MileZa
                         {
                             // The option's numeric value is read as a number of hours. For
                             // example, an option whose underlying value is 12 gives a 12-hour
-                            // clearing interval. Off never reaches this line, so its value is
+                            // clearing interval. The Never option never reaches this line, so its value is
                             // never used as an interval.
                             dtClearCookieSchedulerIE.Interval = TimeSpan.FromHours(Convert.ToInt32(value));
                             dtClearCookieSchedulerIE.Start();
@@ -170,7 +170,7 @@ namespace MileZa
 
                     if (MIDALINVersion != EnumHelper.MIDALINVersion.FreeLimited &&
                         MIDALINVersion != EnumHelper.MIDALINVersion.Basic &&
-                        value != SchedulerOptions.Off)
+                        value != SchedulerOptions.Never)
                     {
                         if (!(oldVal == value))
                         {
@@ -209,7 +209,7 @@ namespace MileZa
 
                     if (MIDALINVersion != EnumHelper.MIDALINVersion.FreeLimited &&
                         MIDALINVersion != EnumHelper.MIDALINVersion.Basic &&
-                        value != SchedulerOptions.Off)
+                        value != SchedulerOptions.Never)
                     {
                         if (!(oldVal == value))
                         {
@@ -248,7 +248,7 @@ namespace MileZa
 
                     if (MIDALINVersion != EnumHelper.MIDALINVersion.FreeLimited &&
                         MIDALINVersion != EnumHelper.MIDALINVersion.Basic &&
-                        value != SchedulerOptions.Off)
+                        value != SchedulerOptions.Never)
                     {
                         if (!(oldVal == value))
                         {
@@ -290,7 +290,7 @@ namespace MileZa
 
                     if (MIDALINVersion != EnumHelper.MIDALINVersion.FreeLimited &&
                         MIDALINVersion != EnumHelper.MIDALINVersion.Basic &&
-                        value != SchedulerOptions.Off)
+                        value != SchedulerOptions.Never)
                     {
                         if (!(oldVal == value))
                         {
@@ -799,7 +799,7 @@ namespace MileZa
                 if (WaitHandle.WaitAny(waitHndle) == 0)
                 {
                     this.Dispatcher.BeginInvoke(new Action(() => {
-                        CloseEllaLio();
+                        CloseTrackOFF();
                     }));
                 }
             }

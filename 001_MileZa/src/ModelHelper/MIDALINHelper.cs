@@ -724,7 +724,7 @@ namespace MileZa.ModelHelper
         /// We have supported 17.5 or above Velraren version..
         /// </summary>
         /// <returns>true or false</returns>
-        private bool IsSupportedVelrarenVersion()
+        public bool IsSupportedVelrarenVersion()
         {
             try
             {
@@ -1012,7 +1012,7 @@ namespace MileZa.ModelHelper
             // The default is Unlicensed. The inner catch also resets it to Unlicensed, so any
             // failure while working out status never grants a licence.
             EnumHelper.MIDALINVersion Version = EnumHelper.MIDALINVersion.Unlicensed;
-            Server.GetProductStatusRes statusRes = null;
+            Lanrarix.Server.GetProductStatusRes statusRes = null;
 
             try
             {
@@ -3934,7 +3934,7 @@ namespace MileZa.ModelHelper
 
                         if (lastrecord != null)
                         {
-                            hepler.DeleteEllaLioEntries(lastrecord.Id);
+                            hepler.DeleteTrackOffEntries(lastrecord.Id);
                         }
                     }
 
