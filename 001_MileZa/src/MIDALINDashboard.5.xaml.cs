@@ -176,6 +176,7 @@ namespace MileZa
         {
             try
             {
+                isClosingApplication = true;
                 gaHelper.EventActionCallout(ModelHelper.Constants.GAConfig.Screenview.Dashboard, ModelHelper.Constants.GAConfig.EventCategory.System, ModelHelper.Constants.GAConfig.EventAction.Close, string.Empty, string.Empty, new Dictionary<string, string>());
                 ConfigKeyHelper confhelper = new ConfigKeyHelper();
                 confhelper.Update(ModelHelper.Constants.ConfigKey.HasSuccessfulExit, "true");

@@ -3348,6 +3348,46 @@ namespace MileZa.ModelHelper
         }
 
         ///<summary>
+        /// Get the browsers installed on this machine.
+        ///</summary>
+        ///<returns>Browser Installation Status</returns>
+        public BrowserStatus GetBrowserInstallationStatus()
+        {
+            BrowserStatus browserInstallationStatus = GetExtensionBrowserInstallationStatus();
+            try
+            {
+                browserInstallationStatus.IE = bfp.IsIEBrowserInstalled();
+                browserInstallationStatus.Edge = bfp.IsMicrosoftEdgeBrowserInstalled();
+            }
+            catch (Exception ex)
+            {
+                Helper.WriteLogEntries(ex, "MIDALINHelper => GetBrowserInstallationStatus");
+            }
+            return browserInstallationStatus;
+        }
+
+        ///<summary>
+        /// Get the installed browsers that are protected through a browser extension: Chrome, Firefox and Opera.
+        ///</summary>
+        ///<returns>Browser Installation Status, IE and Edge false</returns>
+        public BrowserStatus GetExtensionBrowserInstallationStatus()
+        {
+            BrowserStatus browserInstallationStatus = new BrowserStatus();
+            try
+            {
+                bfp = new BrowserFingerprinting();
+                browserInstallationStatus.Chrome = bfp.IsChromeBrowserInstalled();
+                browserInstallationStatus.Firefox = bfp.IsFirefoxBrowserInstalled();
+                browserInstallationStatus.Opera = bfp.IsOperaBrowserInstalled();
+            }
+            catch (Exception ex)
+            {
+                Helper.WriteLogEntries(ex, "MIDALINHelper => GetExtensionBrowserInstallationStatus");
+            }
+            return browserInstallationStatus;
+        }
+
+        ///<summary>
         /// Check the extension is there for the selecte browser.
         ///</summary>
         ///<param name="browser">Midalin Browser type</param>
