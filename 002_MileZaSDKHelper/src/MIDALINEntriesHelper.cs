@@ -71,7 +71,7 @@ namespace MileZa.SDK.Helper
         /// <summary>
         /// Fetch Potential Tracking entries
         /// </summary>
-        /// <param name="minutesBefore">Fetch entries made in the last X no. of minutes</param>
+        /// <param name="minutesBefore">Fetch entries made in the last X no. of minutes, given as -X</param>
         public List<TrackingDetails> GetPotentialTrackingAttempts(int minutesBefore)
         {
             List<TrackingDetails> TrackingDetailsList = new List<TrackingDetails>();
@@ -164,7 +164,7 @@ namespace MileZa.SDK.Helper
         /// <summary>
         /// Fetch Fingerprint Change details
         /// </summary>
-        /// <param name="minutesBefore">Fetch entries made in the last X no. of minutes</param>
+        /// <param name="minutesBefore">Fetch entries made in the last X no. of minutes, given as -X</param>
         public List<ObfuscationDetails> GetObfuscationHistory(int minutesBefore)
         {
             List<ObfuscationDetails> ObfuscatedList = new List<ObfuscationDetails>();
@@ -256,6 +256,42 @@ namespace MileZa.SDK.Helper
             {
                 Helper.WriteLogEntries(ex, "AEH - DeleteHistoryRecords");
                 return false;
+            }
+        }
+
+        /// <summary>
+        /// Sets the fingerprint masking state of a browser in UA_Intercept: updates the browser's
+        /// row, or adds one when it has none yet.
+        /// </summary>
+        /// <param name="browserFor">Browser the row is for</param>
+        /// <param name="status">True when the browser's fingerprint is masked</param>
+        public bool SetUAInterceptStatus(string browserFor, bool status)
+        {
+            try
+            {
+                conn = new SqlCeConnection(connectionString);
+                ConnectionOpen();
+                SqlCeCommand sqlcmd = conn.CreateCommand();
+                sqlcmd.CommandText = "UPDATE UA_Intercept SET [UAInterceptStatus] = @status WHERE [BrowserFor] = @browserFor";
+                sqlcmd.Parameters.AddWithValue("@status", status);
+                sqlcmd.Parameters.AddWithValue("@browserFor", browserFor);
+                int result = sqlcmd.ExecuteNonQuery();
+                if (result == 0)
+                {
+                    sqlcmd.CommandText = "INSERT INTO UA_Intercept ([UAInterceptStatus],[BrowserFor]) VALUES (@status, @browserFor)";
+                    result = sqlcmd.ExecuteNonQuery();
+                }
+                sqlcmd.Dispose();
+                return result > 0;
+            }
+            catch (Exception ex)
+            {
+                Helper.WriteLogEntries(ex, "AEH - SetUAInterceptStatus");
+                return false;
+            }
+            finally
+            {
+                ConnectionClose();
             }
         }
 
