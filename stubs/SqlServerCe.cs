@@ -1,7 +1,8 @@
 // Stand-in for System.Data.SqlServerCe (SQL Server Compact), which is Windows-only and can't be had here.
 // It holds only the members the code calls and hands each one on to SQLite (System.Data.SQLite).
 // The SQL Server Compact forms that the given SQL uses are run on SQLite: TOP n becomes LIMIT n,
-// DELETE without FROM gets it, and GETDATE, DATEADD, DATEDIFF, CHARINDEX and LEN are SQL functions.
+// DELETE without FROM gets it, GETDATE, DATEADD, DATEDIFF, CHARINDEX and LEN are SQL functions,
+// and INFORMATION_SCHEMA.COLUMNS (TABLE_NAME, COLUMN_NAME) is read from SQLite's own catalogue.
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Globalization;
@@ -130,6 +131,7 @@ namespace System.Data.SqlServerCe
                     + " LIMIT " + top.Groups[1].Value + " " + sql.Substring(end);
             }
             sql = Regex.Replace(sql, @"^\s*DELETE\s+(?!FROM\b)", "DELETE FROM ", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bINFORMATION_SCHEMA\.COLUMNS\b", "(SELECT m.name AS TABLE_NAME, p.name AS COLUMN_NAME FROM sqlite_master AS m JOIN pragma_table_info(m.name) AS p WHERE m.type = 'table')", RegexOptions.IgnoreCase);
             // The date part is a bare word in SQL Server Compact; SQLite takes it as a string.
             return Regex.Replace(sql, @"\b(DATEADD|DATEDIFF)\s*\(\s*(\w+)\s*,", "$1('$2',", RegexOptions.IgnoreCase);
         }

@@ -1,5 +1,3 @@
-using MileZa.Popup;
-using MyLibrary;
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +7,15 @@ namespace MileZa.ModelHelper {
     /// string leaves values saved under the old name unread.
     /// </summary>
     public static class Constants {
+
+        /// <summary>
+        /// An address the program sends to: the environment variable of that name when it is set
+        /// (runs and tests set it to an address on this machine), else the address given.
+        /// </summary>
+        public static string AddressSetting(string variable, string address) {
+            string value = Environment.GetEnvironmentVariable(variable);
+            return string.IsNullOrWhiteSpace(value) ? address : value;
+        }
 
         /// <summary>
         /// IPM link
@@ -61,10 +68,10 @@ namespace MileZa.ModelHelper {
         /// </summary>
         public static class GAConfig {
             /// <summary>
-            /// Hits go to this host with protocol version "1" and the hit types "screenview" and
-            /// "event" below. Every field is kept as a string.
+            /// Hits go to this host (or to MILEZA_GA_ENDURI when set) with protocol version "1" and
+            /// the hit types "screenview" and "event" below. Every field is kept as a string.
             /// </summary>
-            public static readonly string EndUri = "https://www.google-analytics.com";
+            public static readonly string EndUri = AddressSetting("MILEZA_GA_ENDURI", "https://www.google-analytics.com");
             public static readonly string TrackingID = "YOUR_GA_TRACKING_ID";
             public static readonly string ProtocolVersion = "1";
             public static readonly string ApplicationName = "MIDALIN AntiTrack";

@@ -1,6 +1,5 @@
 using MileZa.SDK.Helper;
 using Microsoft.Win32;
-using MyLibrary;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

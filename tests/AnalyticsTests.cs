@@ -1,0 +1,47 @@
+using MileZa.ModelHelper;
+using Microsoft.Win32;
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace MileZa.Tests
+{
+    /// <summary>
+    /// Analytics hits go where MILEZA_GA_ENDURI points: here, a listener on this machine.
+    /// </summary>
+    public class AnalyticsTests
+    {
+        [Fact]
+        public void AScreenviewIsPostedToTheSetEndpoint()
+        {
+            var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
+            socket.Stop();
+            using (var db = new TestDatabase())
+            using (var listener = new HttpListener())
+            {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(TestDatabase.InstallKeyPath))
+                    key.SetValue("InstallerLanguage", "1031");
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                listener.Start();
+                Environment.SetEnvironmentVariable("MILEZA_GA_ENDURI", "http://127.0.0.1:" + port);
+                Assert.Equal("http://127.0.0.1:" + port, Constants.GAConfig.EndUri);
+
+                new GoogleAnalyticsHelper().ScreenviewCallout(Constants.GAConfig.Screenview.Dashboard, null);
+
+                Task<HttpListenerContext> hit = listener.GetContextAsync();
+                Assert.True(hit.Wait(TimeSpan.FromSeconds(20)));
+                string body = new StreamReader(hit.Result.Request.InputStream).ReadToEnd();
+                hit.Result.Response.Close();
+                Assert.Equal("POST /collect", hit.Result.Request.HttpMethod + " " + hit.Result.Request.Url.AbsolutePath);
+                Assert.StartsWith("v=1&t=screenview&tid=", body);
+                Assert.Contains("&cd=Dashboard", body);
+                Assert.EndsWith("&ul=de", body);
+            }
+        }
+    }
+}
