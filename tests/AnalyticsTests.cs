@@ -15,7 +15,7 @@ namespace MileZa.Tests
     public class AnalyticsTests
     {
         [Fact]
-        public void AScreenviewIsPostedToTheSetEndpoint()
+        public async Task AScreenviewIsPostedToTheSetEndpoint()
         {
             var socket = new TcpListener(IPAddress.Loopback, 0);
             socket.Start();
@@ -33,11 +33,12 @@ namespace MileZa.Tests
 
                 new GoogleAnalyticsHelper().ScreenviewCallout(Constants.GAConfig.Screenview.Dashboard, null);
 
-                Task<HttpListenerContext> hit = listener.GetContextAsync();
-                Assert.True(hit.Wait(TimeSpan.FromSeconds(20)));
-                string body = new StreamReader(hit.Result.Request.InputStream).ReadToEnd();
-                hit.Result.Response.Close();
-                Assert.Equal("POST /collect", hit.Result.Request.HttpMethod + " " + hit.Result.Request.Url.AbsolutePath);
+                Task<HttpListenerContext> waiting = listener.GetContextAsync();
+                Assert.Same(waiting, await Task.WhenAny(waiting, Task.Delay(TimeSpan.FromSeconds(20))));
+                HttpListenerContext hit = await waiting;
+                string body = new StreamReader(hit.Request.InputStream).ReadToEnd();
+                hit.Response.Close();
+                Assert.Equal("POST /collect", hit.Request.HttpMethod + " " + hit.Request.Url.AbsolutePath);
                 Assert.StartsWith("v=1&t=screenview&tid=", body);
                 Assert.Contains("&cd=Dashboard", body);
                 Assert.EndsWith("&ul=de", body);

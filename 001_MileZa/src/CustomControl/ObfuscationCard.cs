@@ -25,7 +25,7 @@ namespace MileZa.CustomControl
         /// </summary>
         public static readonly DependencyProperty BrowserNameProperty = DependencyProperty.Register("BrowserName", typeof(string), typeof(ObfuscationCard), new PropertyMetadata(String.Empty));
         public static readonly DependencyProperty BrowserVersionProperty = DependencyProperty.Register("BrowserVersion", typeof(string), typeof(ObfuscationCard), new PropertyMetadata(String.Empty));
-        public static readonly DependencyProperty BrowserIconProperty = DependencyProperty.Register("BrowserIcon", typeof(FontAwesomeIcon), typeof(ObfuscationCard), new PropertyMetadata(null));
+        public static readonly DependencyProperty BrowserIconProperty = DependencyProperty.Register("BrowserIcon", typeof(FontAwesomeIcon), typeof(ObfuscationCard), new PropertyMetadata(FontAwesomeIcon.None));
         /// <summary>
         /// Registered without metadata, so the command stays null until a binding or caller sets
         /// it.

@@ -196,7 +196,7 @@ namespace MileZa.CustomControl
         {
             try
             {
-                Popup currentPopup = (System.Windows.Controls.Primitives.Popup)this.Parent;
+                System.Windows.Controls.Primitives.Popup currentPopup = (System.Windows.Controls.Primitives.Popup)this.Parent;
 
                 if (currentPopup != null)
                 {

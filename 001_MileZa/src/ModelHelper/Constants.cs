@@ -71,7 +71,7 @@ namespace MileZa.ModelHelper {
             /// Hits go to this host (or to MILEZA_GA_ENDURI when set) with protocol version "1" and
             /// the hit types "screenview" and "event" below. Every field is kept as a string.
             /// </summary>
-            public static readonly string EndUri = AddressSetting("MILEZA_GA_ENDURI", "https://www.google-analytics.com");
+            public static string EndUri { get { return AddressSetting("MILEZA_GA_ENDURI", "https://www.google-analytics.com"); } }
             public static readonly string TrackingID = "YOUR_GA_TRACKING_ID";
             public static readonly string ProtocolVersion = "1";
             public static readonly string ApplicationName = "MIDALIN AntiTrack";
