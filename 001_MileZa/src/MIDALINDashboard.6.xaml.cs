@@ -373,7 +373,7 @@ namespace MileZa
                     key.SetValue("ActNowSeen", "0");
                     key.SetValue("TrackingAttempts", "0");
 
-                    string url = "http://203.0.113.10/reportfirstrun.php";
+                    string url = AddressSetting("MILEZA_REPORT_URI", "http://127.0.0.1") + "/reportfirstrun.php";
                     string result = "";
                     string data = "InstallDate=" + timeNow + "&Version=" + GetProductVersion() + "&Location=Elite-18" + "&GUID=" + guid + "&Email=" + emailPath;
                     using (WebClient client = new WebClient())
@@ -478,7 +478,7 @@ namespace MileZa
                 var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(RegistryPath.UninstallMIDALINTimeVersionPath);
                 string emailPath = configKeyHelper.GetAppValue("UserEmail");
                 string guid = key.GetValue("GUID").ToString();
-                string url = "http://203.0.113.10/reportrevwire.php";
+                string url = AddressSetting("MILEZA_REPORT_URI", "http://127.0.0.1") + "/reportrevwire.php";
                 string result = "";
                 string data = "GUID=" + guid + "&Email=" + emailPath;
                 using (WebClient client = new WebClient())
