@@ -135,6 +135,38 @@ namespace MileZa.Tests
             Assert.Equal("null", store.GetAppValue(Constants.ConfigKey.ActivationKey));
         }
 
+        [Fact]
+        public void WithoutTheTimeKeyActivationMakesItAndLeavesTheEdition()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, false);
+
+            Assert.Equal(EnumHelper.MIDALINVersion.FreeLimited, helper.ProcessActivationKeyFromRegistry(new Ekc.KeyCheck(0u, 0, 0, 0, "YOUR_SOFTWARE_ID", ""),
+                new Ekc.AutoActivation(), EnumHelper.MIDALINVersion.FreeLimited, new Dictionary<string, string>(), null));
+            Assert.NotNull(Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath));
+        }
+
+        [Fact]
+        public void TheScheduledChangeMasksOnlyTheBrowsersSwitchedOn()
+        {
+            Assert.False(helper.ObfuscationForRequestedBrowser());
+
+            store.Update(Constants.ConfigKey.GlobalFGChangesIE, "true");
+
+            Assert.True(helper.ObfuscationForRequestedBrowser());
+            Assert.Equal("InternetExplorer", db.Scalar("SELECT [BrowserFor] FROM UA_Intercept WHERE [UAInterceptStatus] <> 0"));
+        }
+
+        [Fact]
+        public void ClearedCookiesCountNoneWhileNeverCleared()
+        {
+            store.Update(Constants.ConfigKey.TotalCookiesCleared, "12");
+            store.Update(Constants.ConfigKey.CookiesLastCleared, "2021-03-04 14:05:09");
+            Assert.Equal(12, helper.GetBrowsingDataCleared().TotalCookieCleared);
+
+            store.Update(Constants.ConfigKey.CookiesLastCleared, "Never");
+            Assert.Equal(0, helper.GetBrowsingDataCleared().TotalCookieCleared);
+        }
+
         [Theory]
         [InlineData("midalin_tos_prod_2yr_a", 2)]
         [InlineData("midalin_tos_pa_01mo_a", 1)]

@@ -160,7 +160,8 @@ namespace MileZa
                         keyValues.Add(ConfigKey.GlobalFGChangesCH, "true");
                         keyValues.Add(ConfigKey.GlobalFGChangesFF, "true");
                         keyValues.Add(ConfigKey.GlobalFGChangesOPERA, "true");
-                        BrowserExtensionEnableFunctionality(keyValues);
+                        // The instruction window belongs to this window, so it is shown on its thread.
+                        Dispatcher.Invoke(() => BrowserExtensionEnableFunctionality(keyValues));
                     }
                     // Keeps listening while the product is still free or unlicensed. Once another
                     // version is active, no new listener is started and later activation signals

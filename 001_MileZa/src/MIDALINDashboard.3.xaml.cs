@@ -517,7 +517,7 @@ namespace MileZa
                     // licence about once a day. Basic is never rechecked here.
                     if (MIDALINVersion != EnumHelper.MIDALINVersion.Basic && dTSettingsNFTick >= 1440)
                     {
-                        midalinHelper.GetLicenseVersion(ActivationCode, true, this);
+                        MIDALINVersion = midalinHelper.GetLicenseVersion(configKeyHelper.GetAppValue(Constants.ConfigKey.ActivationKey), true, this);
                         dTSettingsNFTick = 0;
                     }
                     // Runs after the reset, so the counter is 1 after a recheck.

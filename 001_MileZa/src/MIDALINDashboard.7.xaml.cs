@@ -75,7 +75,8 @@ namespace MileZa
                         if (UnInstallKey != null && UnInstallKey.GetValue("GUID") != null)
                         {
                             IsFreeCalloutSuccess = midalinHelper.UserCalloutForTheLicense(Convert.ToString(UnInstallKey.GetValue("GUID")), Convert.ToString(LicenseVersion));
-                            configKeyHelper.Update(appVersionKey, IsFreeCalloutSuccess ? "true" : "false");
+                            // Only FreeUnlimited and Basic have a flag to store.
+                            if (appVersionKey != string.Empty) configKeyHelper.Update(appVersionKey, IsFreeCalloutSuccess ? "true" : "false");
                         }
                     }
                     );
@@ -210,7 +211,7 @@ namespace MileZa
                         }
 
                         Dictionary<string, string> dict = new Dictionary<string, string> {
-                        { "CalriVo",isTrue? Directory.GetCurrentDirectory()+"\\CalriVoStart.lnk\"":" " }
+                        { "CalriVo",isTrue? "\"" + Directory.GetCurrentDirectory()+"\\CalriVoStart.lnk\"":" " }
                     };
                         midalinRegistryHelper.WriteRegistryKey(ref dict, regApp);
                     }
@@ -258,14 +259,13 @@ namespace MileZa
                     // first, and prev.Result then rethrows the fault into the unobserved
                     // PrivacyTask.
                     PrivacyTask = Task.Factory.StartNew(bfp.RunMIDALINFilter)
-                        .ContinueWith(prev => { PrivacyScoreValue = Convert.ToString(midalinHelper.GetPrivacyScore()); return prev.Result; }); // to update privacy score for start
+                        .ContinueWith(prev => { configKeyHelper.Update("GlobalFGChangesNetFilter", "true"); PrivacyScoreValue = Convert.ToString(midalinHelper.GetPrivacyScore()); return prev.Result; }); // to update privacy score for start
                 }
                 else
                 {
                     PrivacyTask = Task.Factory.StartNew(bfp.StopMIDALINFilter).ContinueWith(prev =>
                         {
-                            // The persisted detection flag is cleared only on the stop path;
-                            // starting does not set it here.
+                            // The persisted detection flag follows the switch, on either path.
                             configKeyHelper.Update("GlobalFGChangesNetFilter", "false");
                             PrivacyScoreValue = Convert.ToString(midalinHelper.GetPrivacyScore()); return prev.Result;
                         });  //// to update privacy score for stopping

@@ -397,7 +397,8 @@ namespace MileZa
         }
 
         /// <summary>
-        /// The edition this copy runs as, from the licence and trial checks.
+        /// The edition this copy runs as, from the licence and trial checks. The first time it is
+        /// found Unlicensed (the trial is over), the risk balloon starts.
         /// </summary>
         public EnumHelper.MIDALINVersion MIDALINVersion
         {
@@ -406,6 +407,11 @@ namespace MileZa
             {
                 _midalinVersion = value;
                 OnPropertyChanged("MIDALINVersion");
+                if (value == EnumHelper.MIDALINVersion.Unlicensed && !trialExpiredInitiated)
+                {
+                    trialExpiredInitiated = true;
+                    StartExpiredBalloon();
+                }
             }
         }
 
@@ -450,7 +456,8 @@ namespace MileZa
         }
 
         /// <summary>
-        /// The licence's product title from the licence server, such as "midalin_tos_prod_1yr_a".
+        /// The licence's product title from the licence server, such as "midalin_tos_prod_1yr_a";
+        /// the date the licence is valid until follows from it.
         /// </summary>
         public string ProductTitle
         {
@@ -459,6 +466,7 @@ namespace MileZa
             {
                 _productTitle = value;
                 OnPropertyChanged("ProductTitle");
+                UpdateValidTillProp(value);
             }
         }
 
@@ -615,8 +623,8 @@ namespace MileZa
         #region Window Events
 
         /// <summary>
-        /// The start-up work that waits for the window: the timers for scheduled fingerprint changes,
-        /// the minute refresh and, once the trial is over, the risk balloon; the old entries clean-up
+        /// The start-up work that waits for the window: the timers for scheduled fingerprint changes
+        /// and the minute refresh; the old entries clean-up
         /// and the first screen view. It runs once: a minimized start calls it before the window is
         /// ever shown, and the launch ends with it.
         /// </summary>
@@ -632,11 +640,6 @@ namespace MileZa
 
                 StratTrackingTimer();
                 StratNetFilterTimer();
-                if (MIDALINVersion == EnumHelper.MIDALINVersion.Unlicensed && !trialExpiredInitiated)
-                {
-                    trialExpiredInitiated = true;
-                    StartExpiredBalloon();
-                }
                 midalinHelper.ClearOldEllaLioEntires();
 
                 CurrentScreenName = GAConfig.Screenview.Dashboard;
