@@ -635,13 +635,13 @@ namespace MileZa
             Content = LayoutRoot;
 
             //header
-            btnUpgradeNow = new Button();
+            btnUpgradeNow = new Button { Content = "Upgrade now" };
             btnUpgradeNow.Click += ButtonBuyNow_Click;
-            SupportButtonMark = new Button();
+            SupportButtonMark = new Button { Content = "Support" };
             SupportButtonMark.Click += lnkSupport_Click;
-            WindowButtonMinimize = new Button();
+            WindowButtonMinimize = new Button { Content = "_" };
             WindowButtonMinimize.Click += btnMinimizeApp_Click;
-            ButtonClose = new Button();
+            ButtonClose = new Button { Content = "X" };
             ButtonClose.Click += btnCloseApp_Click;
             StackPanel headerPanel = new StackPanel
             {
@@ -659,11 +659,39 @@ namespace MileZa
 
             //dashboard
             privacyActivationIndicator = new CircularIndicator();
-            Button improvePrivacyConditionButton = new Button();
+            // the arc is drawn only with brushes and a size; the score is its end angle
+            privacyActivationIndicator.Width = privacyActivationIndicator.Height = 120;
+            privacyActivationIndicator.IndicatorBrush = System.Windows.Media.Brushes.SeaGreen;
+            privacyActivationIndicator.BackgroundBrush = System.Windows.Media.Brushes.WhiteSmoke;
+            privacyActivationIndicator.ProgressBorderBrush = System.Windows.Media.Brushes.Gainsboro;
+            privacyActivationIndicator.SetBinding(CircularIndicator.ProgressValueProperty, nameof(PrivacyScoreValue));
+            privacyActivationIndicator.SetBinding(CircularIndicator.ProgressStartValueProperty, nameof(PrivacyScoreStartValue));
+            privacyActivationIndicator.Loaded += privacyActivationIndicator_Loaded;
+            StackPanel dashboardStatistics = new StackPanel
+            {
+                Children =
+                {
+                    BindText(new TextBlock(), nameof(PrivacyScoreValue), "Privacy score"),
+                    BindText(new TextBlock(), nameof(UnProtectedBrowserList), "Unprotected browsers"),
+                    BindText(new TextBlock(), nameof(TotalTrackingAttempt), "Tracking attempts blocked"),
+                    BindText(new TextBlock(), nameof(TrackingAttemptsBlockedToday), "Today"),
+                    BindText(new TextBlock(), nameof(TrackingAttemptsBlockedYesterday), "Yesterday"),
+                    BindText(new TextBlock(), nameof(TrackingAttemptsBlockedWeek), "This week"),
+                    BindText(new TextBlock(), nameof(TrackingAttemptsBlockedMonth), "This month"),
+                    BindText(new TextBlock(), nameof(TrackingAttemptsBlockedYear), "This year"),
+                    BindText(new TextBlock(), nameof(TotalCookies), "Cookies"),
+                    BindText(new TextBlock(), nameof(TotalCookieCleared), "Cookies cleared"),
+                    BindText(new TextBlock(), nameof(CookiesLastClearedStatus), "Cookies last cleared"),
+                    BindText(new TextBlock(), nameof(CookieWhiteListCount), "Whitelisted sites")
+                }
+            };
+            Button improvePrivacyConditionButton = new Button { Content = "Improve my privacy" };
             improvePrivacyConditionButton.Click += btnImprovePrivacyCondition_Click;
-            lstTopFiveTrackingSites = new ListBox();
-            lstPotentialTrackingActivityList = new ListBox();
-            Button viewAllTrackingActivityButton = new Button();
+            // both lists are filled item by item (FillTopFiveTrackingSitesDetails, ReadTrackingEntries), so they take templates, not ItemsSource
+            lstTopFiveTrackingSites = new ListBox { ItemTemplate = TextTemplate(nameof(TopTrackingWebsites.SiteName), nameof(TopTrackingWebsites.TrackingCount)) };
+            lstPotentialTrackingActivityList = new ListBox { ItemTemplate = TextTemplate(nameof(SDK.Model.TrackingDetails.TrackingSource), nameof(SDK.Model.TrackingDetails.TrackingDateTimeStatus)), MaxHeight = 150 };
+            lstPotentialTrackingActivityList.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(lstPotentialTrackingActivityList_ScrollChanged));
+            Button viewAllTrackingActivityButton = new Button { Content = "View all tracking activity" };
             viewAllTrackingActivityButton.Click += lnkViewAllTrackingActivity_Click;
             TrackingListPanel = new Grid
             {
@@ -671,54 +699,78 @@ namespace MileZa
             };
             tabItmDashboard = new TabItem
             {
-                Content = new StackPanel { Children = { privacyActivationIndicator, improvePrivacyConditionButton, lstTopFiveTrackingSites, TrackingListPanel } }
+                Header = "Dashboard",
+                Content = new StackPanel { Children = { privacyActivationIndicator, dashboardStatistics, improvePrivacyConditionButton, lstTopFiveTrackingSites, TrackingListPanel } }
             };
             TrackOFF_TabControl.Items.Add(tabItmDashboard);
 
             //browsers
             BrowserPanelWidth = new Grid();
-            Hyperlink whyBrowserExtensionLink = new Hyperlink();
+            // one card per browser; its switch runs ToggleObfuscationCommand with the card's model (OnToggleObfuscationCommand -> tglBrowsersObfuscation_Click)
+            FrameworkElementFactory browserCard = new FrameworkElementFactory(typeof(CustomControl.ObfuscationCard));
+            browserCard.SetBinding(CustomControl.ObfuscationCard.BrowserIconProperty, new System.Windows.Data.Binding(nameof(ObfuscationCardModel.Icon)));
+            browserCard.SetBinding(CustomControl.ObfuscationCard.BrowserNameProperty, new System.Windows.Data.Binding(nameof(ObfuscationCardModel.Name)));
+            browserCard.SetBinding(CustomControl.ObfuscationCard.BrowserInstalledProperty, new System.Windows.Data.Binding(nameof(ObfuscationCardModel.Installed)));
+            browserCard.SetBinding(CustomControl.ObfuscationCard.BrowserVersionProperty, new System.Windows.Data.Binding(nameof(ObfuscationCardModel.Version)));
+            browserCard.SetBinding(CustomControl.ObfuscationCard.IsProtectedProperty, new System.Windows.Data.Binding(nameof(ObfuscationCardModel.IsProtected)));
+            browserCard.SetBinding(CustomControl.ObfuscationCard.ToggleObfuscationParameterProperty, new System.Windows.Data.Binding());
+            browserCard.SetBinding(CustomControl.ObfuscationCard.ToggleObfuscationCommandProperty, new System.Windows.Data.Binding(nameof(ToggleObfuscationCommand)) { Source = this });
+            ItemsControl browserCards = new ItemsControl
+            {
+                ItemTemplate = new DataTemplate { VisualTree = browserCard },
+                ItemsPanel = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(WrapPanel)))
+            };
+            browserCards.SetBinding(ItemsControl.ItemsSourceProperty, nameof(ObfuscationCard));
+            BrowserPanelWidth.Children.Add(browserCards);
+            Hyperlink whyBrowserExtensionLink = new Hyperlink(new Run("Why a browser extension?"));
             whyBrowserExtensionLink.Click += lnkWhyBrowserExtension_Click;
             TextBlock whyBrowserExtensionText = new TextBlock();
             whyBrowserExtensionText.Inlines.Add(whyBrowserExtensionLink);
-            Hyperlink whatIsMyDigitalFPLink = new Hyperlink();
+            Hyperlink whatIsMyDigitalFPLink = new Hyperlink(new Run("What is my digital fingerprint?"));
             whatIsMyDigitalFPLink.Click += lnkWhatIsMyDigitalFP_Click;
             TextBlock whatIsMyDigitalFPText = new TextBlock();
             whatIsMyDigitalFPText.Inlines.Add(whatIsMyDigitalFPLink);
             tabItmBrowsers = new TabItem
             {
+                Header = "Browsers",
                 Content = new StackPanel { Children = { BrowserPanelWidth, whyBrowserExtensionText, whatIsMyDigitalFPText } }
             };
             TrackOFF_TabControl.Items.Add(tabItmBrowsers);
 
             //cookie removal
-            ckRmIEBrowser = new ContentControl();
-            TextBlockIECookieCount = new TextBlock();
-            btnClearDataIE = new Button();
+            ckRmIEBrowser = new ContentControl { Content = SchedulerOptionChoice("InternetExplorer", nameof(IESchedulerOption)) };
+            ckRmIEBrowser.SetBinding(IsEnabledProperty, nameof(IsIEBrowserSectionEnabled));
+            TextBlockIECookieCount = BindText(new TextBlock(), nameof(IECookieCount), "Cookies");
+            btnClearDataIE = new Button { Content = "Clear now" };
             btnClearDataIE.Click += btnClearDataIE_Click;
-            ckRmChromeBrowser = new ContentControl();
-            TextBlockChromeCookieCount = new TextBlock();
-            btnClearDataChrome = new Button();
+            ckRmChromeBrowser = new ContentControl { Content = SchedulerOptionChoice("GoogleChrome", nameof(CHSchedulerOption)) };
+            ckRmChromeBrowser.SetBinding(IsEnabledProperty, nameof(IsChromeBrowserSectionEnabled));
+            TextBlockChromeCookieCount = BindText(new TextBlock(), nameof(ChromeCookieCount), "Cookies");
+            btnClearDataChrome = new Button { Content = "Clear now" };
             btnClearDataChrome.Click += btnClearDataChrome_Click;
-            ckRmOperaBrowser = new ContentControl();
-            TextBlockOperaCookieCount = new TextBlock();
-            btnClearDataOpera = new Button();
+            ckRmOperaBrowser = new ContentControl { Content = SchedulerOptionChoice("Opera", nameof(OperaSchedulerOption)) };
+            ckRmOperaBrowser.SetBinding(IsEnabledProperty, nameof(IsOperaBrowserSectionEnabled));
+            TextBlockOperaCookieCount = BindText(new TextBlock(), nameof(OperaCookieCount), "Cookies");
+            btnClearDataOpera = new Button { Content = "Clear now" };
             btnClearDataOpera.Click += btnClearDataOpera_Click;
-            ckRmEdgeBrowser = new ContentControl();
-            TextBlockEdgeCookieCount = new TextBlock();
-            btnClearDataEdge = new Button();
+            ckRmEdgeBrowser = new ContentControl { Content = SchedulerOptionChoice("MicrosoftEdge", nameof(EdgeSchedulerOption)) };
+            ckRmEdgeBrowser.SetBinding(IsEnabledProperty, nameof(IsEdgeBrowserSectionEnabled));
+            TextBlockEdgeCookieCount = BindText(new TextBlock(), nameof(EdgeCookieCount), "Cookies");
+            btnClearDataEdge = new Button { Content = "Clear now" };
             btnClearDataEdge.Click += btnClearDataEdge_Click;
-            ckRmFirefoxBrowser = new ContentControl();
-            TextBlockFirefoxCookieCount = new TextBlock();
-            btnClearDataFirefox = new Button();
+            ckRmFirefoxBrowser = new ContentControl { Content = SchedulerOptionChoice("MozillaFirefox", nameof(FFSchedulerOption)) };
+            ckRmFirefoxBrowser.SetBinding(IsEnabledProperty, nameof(IsFireFoxBrowserSectionEnabled));
+            TextBlockFirefoxCookieCount = BindText(new TextBlock(), nameof(FirefoxCookieCount), "Cookies");
+            btnClearDataFirefox = new Button { Content = "Clear now" };
             btnClearDataFirefox.Click += btnClearDataFirefox_Click;
-            btnChooseWhatToClear = new Button();
+            btnChooseWhatToClear = new Button { Content = "Choose what to clear" };
             btnChooseWhatToClear.Click += btnChooseWhatToClear_Click;
-            btnAddRemoveCookieWhitelist = new Button();
+            btnAddRemoveCookieWhitelist = new Button { Content = "Cookie whitelist" };
             btnAddRemoveCookieWhitelist.Click += btnAddRemoveCookieWhitelist_Click;
-            TextBlockCookieRemovalClearedByWeek = new TextBlock();
+            TextBlockCookieRemovalClearedByWeek = BindText(new TextBlock(), nameof(CookieClearedByWeek), "Cookies cleared this week");
             tabItmCookieRemoval = new TabItem
             {
+                Header = "Cookie removal",
                 Content = new StackPanel
                 {
                     Children =
@@ -737,57 +789,86 @@ namespace MileZa
             TrackOFF_TabControl.Items.Add(tabItmCookieRemoval);
 
             //report
-            btnClearTrackingActivity = new Hyperlink();
+            btnClearTrackingActivity = new Hyperlink(new Run("Clear tracking activity"));
             btnClearTrackingActivity.Click += btnClearTrackingActivity_Click;
             TextBlock clearTrackingActivityText = new TextBlock();
             clearTrackingActivityText.Inlines.Add(btnClearTrackingActivity);
-            ComboBoxFilterType = new ComboBox();
+            // the items are the filter enums, whose values are their indexes; the handlers read the selected item as the value
+            ComboBoxFilterType = new ComboBox { ItemsSource = Enum.GetValues(typeof(TrackingFilterType)) };
+            ComboBoxFilterType.SetBinding(ComboBox.SelectedIndexProperty, nameof(TrackingFilterTypeValue));
             ComboBoxFilterType.SelectionChanged += ComboBoxFilterType_SelectionChanged;
-            ComboBoxFilterTime = new ComboBox();
+            ComboBoxFilterTime = new ComboBox { ItemsSource = Enum.GetValues(typeof(TrackingFilterTime)) };
+            ComboBoxFilterTime.SetBinding(ComboBox.SelectedIndexProperty, nameof(TrackingFilterTimeValue));
             ComboBoxFilterTime.SelectionChanged += ComboBoxFilterTime_SelectionChanged;
-            ListBoxTrackingActivityReport = new ListBox();
+            ListBoxTrackingActivityReport = new ListBox { ItemTemplate = TextTemplate(nameof(SDK.Model.TrackingDetails.TrackingSource), nameof(SDK.Model.TrackingDetails.TrackingDateTimeStatus)), MaxHeight = 150 };
+            ListBoxTrackingActivityReport.SetBinding(ItemsControl.ItemsSourceProperty, nameof(TrackingActivityReport));
             ListBoxTrackingActivityReport.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(ListBoxTrackingActivityReport_ScrollChanged));
             TrackingActivityPanel = new Grid
             {
                 Children = { new StackPanel { Children = { clearTrackingActivityText, ComboBoxFilterType, ComboBoxFilterTime, ListBoxTrackingActivityReport } } }
             };
-            btnClearFingerprintChanges = new Hyperlink();
+            btnClearFingerprintChanges = new Hyperlink(new Run("Clear fingerprint changes"));
             btnClearFingerprintChanges.Click += btnClearFingerprintChanges_Click;
             TextBlock clearFingerprintChangesText = new TextBlock();
             clearFingerprintChangesText.Inlines.Add(btnClearFingerprintChanges);
-            ListBoxFingurePrintChangesReport = new ListBox();
+            ListBoxFingurePrintChangesReport = new ListBox { DisplayMemberPath = nameof(SDK.Model.ObfuscationDetails.ObfuscationStatus), MaxHeight = 150 };
+            ListBoxFingurePrintChangesReport.SetBinding(ItemsControl.ItemsSourceProperty, nameof(FingurePrintChangesReport));
             ListBoxFingurePrintChangesReport.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(ListBoxFingurePrintChangesReport_ScrollChanged));
             tabReportsTrackingFingerprint = new TabItem
             {
+                Header = "Tracking and fingerprint",
                 Content = new StackPanel { Children = { TrackingActivityPanel, clearFingerprintChangesText, ListBoxFingurePrintChangesReport } }
             };
-            tabReportsPrivacyScore = new TabItem();
+            tabReportsPrivacyScore = new TabItem { Header = "Privacy score" };
             TabControl reportTabControl = new TabControl();
             reportTabControl.Items.Add(tabReportsTrackingFingerprint);
             reportTabControl.Items.Add(tabReportsPrivacyScore);
-            tabItmReport = new TabItem { Content = reportTabControl };
+            tabItmReport = new TabItem { Header = "Report", Content = reportTabControl };
             TrackOFF_TabControl.Items.Add(tabItmReport);
 
             //settings
-            TextBlockSelectLanguage = new TextBlock();
-            ComboBoxSelectLanguage = new ComboBox();
+            TextBlockSelectLanguage = new TextBlock { Text = "Language" };
+            // the shown language is selected before the handler is attached: the handler would otherwise take it for a change and
+            // clear IsApplicationLaunch before MIDALIN_Loaded; Options is set once, before InitializeComponent
+            ComboBoxSelectLanguage = new ComboBox { ItemsSource = Enum.GetValues(typeof(MIDALINLanguages)), SelectedItem = Options };
             ComboBoxSelectLanguage.SelectionChanged += ComboBoxSelectLanguage_SelectionChanged;
-            TextBlockTrackingAttemptFrequency = new TextBlock();
-            ComboBoxTrackingAttemptFrequency = new ComboBox();
-            chkStartAppBootup = new CheckBox();
-            btnInfoStartAppBootup = new Button();
-            CheckBoxMinimize = new CheckBox();
-            btnInfoStart = new Button();
-            chkEnableTrackingDetection = new CheckBox();
-            btnInfoEnableTracking = new Button();
-            chkShowFingerprintNotification = new CheckBox();
-            btnInfoShowFingerprintNotification = new Button();
-            btnSettingsActivate = new Button();
+            TextBlockTrackingAttemptFrequency = new TextBlock { Text = "Notify me of tracking attempts" };
+            ComboBoxTrackingAttemptFrequency = new ComboBox { ItemsSource = Enum.GetValues(typeof(TrackingAttemptFrequency)) };
+            ComboBoxTrackingAttemptFrequency.SetBinding(ComboBox.SelectedItemProperty, nameof(TrackingAttemptInterval));
+            chkStartAppBootup = new CheckBox { Content = "Start with Windows" };
+            chkStartAppBootup.SetBinding(CheckBox.IsCheckedProperty, nameof(IsStartAppAtSysteBoot));
+            btnInfoStartAppBootup = new Button { Content = "?", ToolTip = "Starts the program when you sign in to Windows." };
+            CheckBoxMinimize = new CheckBox { Content = "Start minimized" };
+            CheckBoxMinimize.SetBinding(CheckBox.IsCheckedProperty, nameof(IsMinimizedAtStart));
+            btnInfoStart = new Button { Content = "?", ToolTip = "Starts the program in the notification area." };
+            chkEnableTrackingDetection = new CheckBox { Content = "Detect tracking attempts" };
+            chkEnableTrackingDetection.SetBinding(CheckBox.IsCheckedProperty, nameof(IsTrackingDetectionEnabled));
+            btnInfoEnableTracking = new Button { Content = "?", ToolTip = "Detects and blocks tracking scripts in your browsers." };
+            chkShowFingerprintNotification = new CheckBox { Content = "Notify me when my fingerprint changes" };
+            chkShowFingerprintNotification.SetBinding(CheckBox.IsCheckedProperty, nameof(IsFingerprintNotify));
+            btnInfoShowFingerprintNotification = new Button { Content = "?", ToolTip = "Shows a notice each time your digital fingerprint is changed." };
+            btnSettingsActivate = new Button { Content = "Activate" };
             btnSettingsActivate.Click += btnSettingsActivate_Click;
-            Button updateMyselfButton = new Button();
+            Button updateMyselfButton = new Button { Content = "Check for updates" };
             updateMyselfButton.Click += btnUpdateMyself_Click;
+            StackPanel licenceAndVersion = new StackPanel
+            {
+                Children =
+                {
+                    BindText(new TextBlock(), nameof(MIDALINVersion), "Edition", new Converter.EnumVersionToLocalizedString()),
+                    BindText(new TextBlock(), nameof(TrialDaysLeft)),
+                    BindText(new TextBlock(), nameof(ValidUntil), "Valid until"),
+                    BindText(new TextBlock(), nameof(ActivationCode), "Activation code"),
+                    BindText(new TextBlock(), nameof(ApplicationVersion), "Version"),
+                    BindText(new TextBlock(), nameof(CurrentVersion), "Current version"),
+                    BindText(new TextBlock(), nameof(LatestVersion), "Latest version"),
+                    BindText(new TextBlock(), nameof(LatestVersionReleaseOn), "Released on"),
+                    BindText(new TextBlock(), nameof(LastUpdatedStatus), "Last updated")
+                }
+            };
             tabItmSettings = new TabItem
             {
+                Header = "Settings",
                 Content = new StackPanel
                 {
                     Children =
@@ -800,12 +881,51 @@ namespace MileZa
                         new StackPanel { Orientation = Orientation.Horizontal, Children = { CheckBoxMinimize, btnInfoStart } },
                         new StackPanel { Orientation = Orientation.Horizontal, Children = { chkEnableTrackingDetection, btnInfoEnableTracking } },
                         new StackPanel { Orientation = Orientation.Horizontal, Children = { chkShowFingerprintNotification, btnInfoShowFingerprintNotification } },
+                        licenceAndVersion,
                         btnSettingsActivate,
                         updateMyselfButton
                     }
                 }
             };
             TrackOFF_TabControl.Items.Add(tabItmSettings);
+        }
+
+        /// <summary>
+        /// binds a text block to one of the window's properties, shown after its label when one is given
+        /// </summary>
+        private static TextBlock BindText(TextBlock textBlock, string property, string label = null, System.Windows.Data.IValueConverter converter = null)
+        {
+            textBlock.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding(property) { StringFormat = label == null ? null : label + ": {0}", Converter = converter });
+            return textBlock;
+        }
+
+        /// <summary>
+        /// an item template showing the given fields of the item side by side
+        /// </summary>
+        private static DataTemplate TextTemplate(params string[] fields)
+        {
+            FrameworkElementFactory row = new FrameworkElementFactory(typeof(StackPanel));
+            row.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            foreach (string field in fields)
+            {
+                FrameworkElementFactory text = new FrameworkElementFactory(typeof(TextBlock));
+                text.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding(field));
+                text.SetValue(MarginProperty, new Thickness(0, 0, 8, 0));
+                row.AppendChild(text);
+            }
+            return new DataTemplate { VisualTree = row };
+        }
+
+        /// <summary>
+        /// a browser's name from the language dictionary and its cookie clearing interval, bound both ways to the given scheduler option property
+        /// </summary>
+        private static StackPanel SchedulerOptionChoice(string browserKey, string schedulerOptionProperty)
+        {
+            TextBlock browserName = new TextBlock { Width = 120 };
+            browserName.SetResourceReference(TextBlock.TextProperty, browserKey);
+            ComboBox schedulerOptions = new ComboBox { ItemsSource = Enum.GetValues(typeof(SchedulerOptions)) };
+            schedulerOptions.SetBinding(ComboBox.SelectedItemProperty, schedulerOptionProperty);
+            return new StackPanel { Orientation = Orientation.Horizontal, Children = { browserName, schedulerOptions } };
         }
 
         #endregion
