@@ -563,15 +563,9 @@ namespace MileZa.SDK
         #endregion
 
         #region Browser folders
-        private static string LocalAppData() { return UserFolder("LOCALAPPDATA", Environment.SpecialFolder.LocalApplicationData); }
+        private static string LocalAppData() { return Helper.Helper.GetUserFolder("LOCALAPPDATA", Environment.SpecialFolder.LocalApplicationData); }
 
-        private static string AppData() { return UserFolder("APPDATA", Environment.SpecialFolder.ApplicationData); }
-
-        private static string UserFolder(string variable, Environment.SpecialFolder fallback)
-        {
-            string folder = Environment.GetEnvironmentVariable(variable);
-            return string.IsNullOrEmpty(folder) ? Environment.GetFolderPath(fallback) : folder;
-        }
+        private static string AppData() { return Helper.Helper.GetUserFolder("APPDATA", Environment.SpecialFolder.ApplicationData); }
 
         private static string ChromeProfile() { return Path.Combine(LocalAppData(), "Google", "Chrome", "User Data", "Default"); }
 

@@ -97,20 +97,14 @@ namespace UninstallExtension.UI
 
         #region Private Methods
 
-        private static string Folder(string variable, Environment.SpecialFolder fallback)
-        {
-            string folder = Environment.GetEnvironmentVariable(variable);
-            return string.IsNullOrEmpty(folder) ? Environment.GetFolderPath(fallback) : folder;
-        }
-
         private static string ChromeProfile()
         {
-            return Path.Combine(Folder("LOCALAPPDATA", Environment.SpecialFolder.LocalApplicationData), "Google", "Chrome", "User Data", "Default");
+            return Path.Combine(MileZa.SDK.Helper.Helper.GetUserFolder("LOCALAPPDATA", Environment.SpecialFolder.LocalApplicationData), "Google", "Chrome", "User Data", "Default");
         }
 
         private static string OperaProfile()
         {
-            return Path.Combine(Folder("APPDATA", Environment.SpecialFolder.ApplicationData), "Opera Software", "Opera Stable");
+            return Path.Combine(MileZa.SDK.Helper.Helper.GetUserFolder("APPDATA", Environment.SpecialFolder.ApplicationData), "Opera Software", "Opera Stable");
         }
 
         /// <summary>
@@ -147,7 +141,7 @@ namespace UninstallExtension.UI
         /// </summary>
         private static IEnumerable<string> FirefoxProfiles()
         {
-            string firefox = Path.Combine(Folder("APPDATA", Environment.SpecialFolder.ApplicationData), "Mozilla", "Firefox");
+            string firefox = Path.Combine(MileZa.SDK.Helper.Helper.GetUserFolder("APPDATA", Environment.SpecialFolder.ApplicationData), "Mozilla", "Firefox");
             string profilesIni = Path.Combine(firefox, "profiles.ini");
             if (!File.Exists(profilesIni))
                 return Enumerable.Empty<string>();

@@ -50,10 +50,17 @@ namespace MileZa.SDK.Helper
         /// </summary>
         public static string GetLocalAppDataPath()
         {
-            string localAppData = Environment.GetEnvironmentVariable("LOCALAPPDATA");
-            if (string.IsNullOrEmpty(localAppData))
-                localAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            return Path.Combine(localAppData, "CalriVo");
+            return Path.Combine(GetUserFolder("LOCALAPPDATA", Environment.SpecialFolder.LocalApplicationData), "CalriVo");
+        }
+
+        /// <summary>
+        /// A user folder as the environment variable names it (LOCALAPPDATA, APPDATA), else as the
+        /// system gives it where the variable is unset.
+        /// </summary>
+        public static string GetUserFolder(string variable, Environment.SpecialFolder fallback)
+        {
+            string folder = Environment.GetEnvironmentVariable(variable);
+            return string.IsNullOrEmpty(folder) ? Environment.GetFolderPath(fallback) : folder;
         }
 
         /// <summary>
