@@ -5,15 +5,8 @@ namespace Ekc
 {
     public class KeyCheck
     {
-        private readonly uint keyID;
-        private readonly string softwareID;
-        private readonly string appPath;
-
         public KeyCheck(uint lKeyID, int nProgramID, uint lKeyIDEx1, uint lKeyIDEx2, string strSoftwareID, string strAppPath)
         {
-            keyID = lKeyID;
-            softwareID = strSoftwareID;
-            appPath = strAppPath;
         }
 
         /// <summary>

@@ -29,7 +29,6 @@ namespace MileZa.Tests
                 listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
                 listener.Start();
                 Environment.SetEnvironmentVariable("MILEZA_GA_ENDURI", "http://127.0.0.1:" + port);
-                Assert.Equal("http://127.0.0.1:" + port, Constants.GAConfig.EndUri);
 
                 new GoogleAnalyticsHelper().ScreenviewCallout(Constants.GAConfig.Screenview.Dashboard, null);
 

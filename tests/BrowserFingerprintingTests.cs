@@ -43,6 +43,22 @@ namespace MileZa.Tests
         }
 
         [Fact]
+        public void ClosingPutsEveryBrowserBackUnmasked()
+        {
+            using (var db = new TestDatabase())
+            {
+                db.Scalar("INSERT INTO UA_Intercept ([UAInterceptStatus], [BrowserFor]) VALUES (1, 'GoogleChrome'), (1, 'MozillaFirefox'), (1, 'Opera')");
+                var fingerprinting = new BrowserFingerprinting();
+
+                fingerprinting.ChromeRestoreToDefault();
+                fingerprinting.FirefoxRestoreToDefault();
+                fingerprinting.OperaRestoreToDefault();
+
+                Assert.Equal(0L, db.Scalar("SELECT COUNT(*) FROM UA_Intercept WHERE [UAInterceptStatus] <> 0"));
+            }
+        }
+
+        [Fact]
         public void BrowserLackingTheExtensionIsNotMasked()
         {
             using (var db = new TestDatabase())

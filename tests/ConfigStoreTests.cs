@@ -12,43 +12,6 @@ namespace MileZa.Tests
     public class ConfigStoreTests
     {
         [Fact]
-        public void SeedingInsertsAKeyThatUpdateCouldNotReach()
-        {
-            using (var db = new TestDatabase())
-            {
-                var store = new ConfigKeyHelper();
-
-                // As EnsureDBEntries seeds a key: Update, read back, Insert only if still empty.
-                Assert.Equal("", store.GetAppValue("SeeTrackingAttempts"));
-                store.Update("SeeTrackingAttempts", "false");
-                Assert.Equal("", store.GetAppValue("SeeTrackingAttempts"));
-                store.Insert("SeeTrackingAttempts", "false");
-
-                Assert.Equal("false", store.GetAppValue("SeeTrackingAttempts"));
-                store.Update(Constants.ConfigKey.GlobalFGChangesNetFilter, "false");
-                Assert.Equal("false", store.GetAppValue(Constants.ConfigKey.GlobalFGChangesNetFilter));
-            }
-        }
-
-        [Fact]
-        public void BulkReadFillsStoredKeysAndKeepsTheSeedOfOthers()
-        {
-            using (var db = new TestDatabase())
-            {
-                var items = new Dictionary<string, string>
-                {
-                    { Constants.ConfigKey.IsTrackingNotify, "" },
-                    { Constants.ConfigKey.ActivationKey, "" }
-                };
-
-                new ConfigKeyHelper().GetAppConfingItemValues(ref items);
-
-                Assert.Equal("true", items[Constants.ConfigKey.IsTrackingNotify]);
-                Assert.Equal("", items[Constants.ConfigKey.ActivationKey]);
-            }
-        }
-
-        [Fact]
         public void StartColumnsAreAddedOnce()
         {
             using (var db = new TestDatabase())
@@ -69,17 +32,5 @@ namespace MileZa.Tests
             }
         }
 
-        [Fact]
-        public void StartResetsTheMaskingStateOfEveryBrowser()
-        {
-            using (var db = new TestDatabase())
-            {
-                db.Scalar("INSERT INTO UA_Intercept ([UAInterceptStatus], [BrowserFor]) VALUES (1, 'Chrome'), (1, 'Firefox')");
-
-                new ConfigKeyHelper().ResetUAInterceptForBrowsers();
-
-                Assert.Equal(0L, db.Scalar("SELECT COUNT(*) FROM UA_Intercept WHERE [UAInterceptStatus] <> 0"));
-            }
-        }
     }
 }

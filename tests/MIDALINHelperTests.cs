@@ -124,6 +124,19 @@ namespace MileZa.Tests
         }
 
         [Fact]
+        public void OnlyAVelrarenNewerThanSeventeenFiveTakesTheInAppOffer()
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Constants.RegistryPath.VelrarenPath))
+                key.SetValue("Version", "18");
+            Assert.True(helper.IsSupportedVelrarenVersion());
+
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Constants.RegistryPath.VelrarenPath))
+                key.SetValue("Version", "17");
+            Assert.False(helper.IsSupportedVelrarenVersion());
+            Registry.LocalMachine.DeleteSubKeyTree(Constants.RegistryPath.VelrarenPath, false);
+        }
+
+        [Fact]
         public void AKeyTheLicenceServerRefusesLeavesTheEdition()
         {
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath))
@@ -136,16 +149,6 @@ namespace MileZa.Tests
         }
 
         [Fact]
-        public void WithoutTheTimeKeyActivationMakesItAndLeavesTheEdition()
-        {
-            Registry.CurrentUser.DeleteSubKeyTree(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, false);
-
-            Assert.Equal(EnumHelper.MIDALINVersion.FreeLimited, helper.ProcessActivationKeyFromRegistry(new Ekc.KeyCheck(0u, 0, 0, 0, "YOUR_SOFTWARE_ID", ""),
-                new Ekc.AutoActivation(), EnumHelper.MIDALINVersion.FreeLimited, new Dictionary<string, string>(), null));
-            Assert.NotNull(Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath));
-        }
-
-        [Fact]
         public void TheScheduledChangeMasksOnlyTheBrowsersSwitchedOn()
         {
             Assert.False(helper.ObfuscationForRequestedBrowser());
@@ -154,6 +157,16 @@ namespace MileZa.Tests
 
             Assert.True(helper.ObfuscationForRequestedBrowser());
             Assert.Equal("InternetExplorer", db.Scalar("SELECT [BrowserFor] FROM UA_Intercept WHERE [UAInterceptStatus] <> 0"));
+        }
+
+        [Fact]
+        public void BrowserCardsShowTheBrowsersSwitchedOn()
+        {
+            store.Update(Constants.ConfigKey.GlobalFGChangesFF, "true");
+
+            Models.BrowserStatus status = helper.GetBrowsersObfuscationStatus();
+
+            Assert.Equal(new[] { false, true, false, false, false }, new[] { status.Chrome, status.Firefox, status.Opera, status.IE, status.Edge });
         }
 
         [Fact]

@@ -108,8 +108,9 @@ namespace MileZa
             {
                 return new ResourceDictionary { Source = new Uri("/MileZa;component/src/Languages/" + new CultureInfo((int)language).Name + ".xaml", UriKind.Relative) };
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Helper.WriteLogEntries(ex, "App => LoadLanguageDictionary");
                 return new ResourceDictionary { Source = new Uri("/MileZa;component/src/Languages/en-US.xaml", UriKind.Relative) };
             }
         }

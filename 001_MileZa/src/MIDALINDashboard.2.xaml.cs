@@ -16,6 +16,7 @@ using System.Web;
 using MileZa.ModelHelper;
 using static MileZa.ModelHelper.Constants;
 using MileZa.SDK.Model;
+using MyLibrary;
 using System.Windows.Documents.Serialization;
 using System.Windows.Xps;
 using System.Windows.Xps.Packaging;

@@ -36,7 +36,14 @@ namespace MileZa
 
         private void ButtonOK_Click(object sender, RoutedEventArgs e)
         {
-            DialogResult = true;
+            try
+            {
+                DialogResult = true;
+            }
+            catch (Exception ex)
+            {
+                Helper.WriteLogEntries(ex, "MIDALIN_AlertPopup => ButtonOK_Click");
+            }
         }
     }
 }

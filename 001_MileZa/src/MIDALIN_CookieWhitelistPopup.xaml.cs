@@ -41,19 +41,33 @@ namespace MileZa
 
         private void ButtonAdd_Click(object sender, RoutedEventArgs e)
         {
-            string site = TextBoxDomain.Text.Trim().ToLower();
-            if (site.Length == 0 || sites.Contains(site))
-                return;
-            sites.Add(site);
-            TextBoxDomain.Clear();
-            SaveWhitelist();
+            try
+            {
+                string site = TextBoxDomain.Text.Trim().ToLower();
+                if (site.Length == 0 || sites.Contains(site))
+                    return;
+                sites.Add(site);
+                TextBoxDomain.Clear();
+                SaveWhitelist();
+            }
+            catch (Exception ex)
+            {
+                Helper.WriteLogEntries(ex, "MIDALIN_CookieWhitelistPopup => ButtonAdd_Click");
+            }
         }
 
         private void ButtonRemove_Click(object sender, RoutedEventArgs e)
         {
-            foreach (string site in ListBoxDomains.SelectedItems.Cast<string>().ToList())
-                sites.Remove(site);
-            SaveWhitelist();
+            try
+            {
+                foreach (string site in ListBoxDomains.SelectedItems.Cast<string>().ToList())
+                    sites.Remove(site);
+                SaveWhitelist();
+            }
+            catch (Exception ex)
+            {
+                Helper.WriteLogEntries(ex, "MIDALIN_CookieWhitelistPopup => ButtonRemove_Click");
+            }
         }
 
         /// <summary>

@@ -33,17 +33,38 @@ namespace MileZa
 
         private void ButtonOpenChrome_Click(object sender, RoutedEventArgs e)
         {
-            midalinHelper.OpenChromeWithExtensionPage(Constants.ConfigKey.ChromeExtensionPath);
+            try
+            {
+                midalinHelper.OpenChromeWithExtensionPage(Constants.ConfigKey.ChromeExtensionPath);
+            }
+            catch (Exception ex)
+            {
+                Helper.WriteLogEntries(ex, "MIDALIN_ExtensionInstruction => ButtonOpenChrome_Click");
+            }
         }
 
         private void ButtonOpenFirefox_Click(object sender, RoutedEventArgs e)
         {
-            midalinHelper.OpenFirefoxWithExtensionPage();
+            try
+            {
+                midalinHelper.OpenFirefoxWithExtensionPage();
+            }
+            catch (Exception ex)
+            {
+                Helper.WriteLogEntries(ex, "MIDALIN_ExtensionInstruction => ButtonOpenFirefox_Click");
+            }
         }
 
         private void ButtonOpenOpera_Click(object sender, RoutedEventArgs e)
         {
-            midalinHelper.OpenOperaWithExtensionPage();
+            try
+            {
+                midalinHelper.OpenOperaWithExtensionPage();
+            }
+            catch (Exception ex)
+            {
+                Helper.WriteLogEntries(ex, "MIDALIN_ExtensionInstruction => ButtonOpenOpera_Click");
+            }
         }
     }
 }

@@ -43,7 +43,14 @@ namespace MileZa
 
         private void LinkUrl_Click(object sender, RoutedEventArgs e)
         {
-            new MIDALINHelper().LaunchBrowserForSearch(linkUrl);
+            try
+            {
+                new MIDALINHelper().LaunchBrowserForSearch(linkUrl);
+            }
+            catch (Exception ex)
+            {
+                Helper.WriteLogEntries(ex, "MIDALIN_Notifications => LinkUrl_Click");
+            }
         }
     }
 }

@@ -197,7 +197,7 @@ namespace MileZa.CustomControl
         {
             try
             {
-                System.Windows.Controls.Primitives.Popup currentPopup = (System.Windows.Controls.Primitives.Popup)this.Parent;
+                Popup currentPopup = (System.Windows.Controls.Primitives.Popup)this.Parent;
 
                 if (currentPopup != null)
                 {

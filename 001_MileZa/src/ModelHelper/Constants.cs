@@ -1,3 +1,4 @@
+using MyLibrary;
 using System;
 using System.Collections.Generic;
 

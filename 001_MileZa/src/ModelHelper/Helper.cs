@@ -1,5 +1,6 @@
 using MileZa.SDK.Helper;
 using Microsoft.Win32;
+using MyLibrary;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

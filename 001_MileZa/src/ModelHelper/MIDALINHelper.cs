@@ -879,7 +879,7 @@ namespace MileZa.ModelHelper
         {
             try
             {
-                RegistryKey ExistingVersionKey = Registry.CurrentUser.CreateSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath);
+                RegistryKey ExistingVersionKey = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true);
                 string ActKeyFromRegistry = Convert.ToString(ExistingVersionKey.GetValue(Constants.ConfigKey.ActivationKey));
 
                 // Auto-activation is attempted only for a key from the registry that is well
