@@ -86,6 +86,7 @@ namespace MileZa
                         {
                             IsUptoDate = false;
                             nextVersion = Uc.VersionStr;
+                            LatestVersionReleaseOn = Uc.ReleaseDateStr;
                             double DlSize = Uc.DownloadSize / 1048576.0;
                             bool res = true;
                             if (res)
@@ -637,6 +638,7 @@ namespace MileZa
             {
 
                 UpdateAndResetTrackingCount();
+                ReadTrackingEntries();
                 // Only "true", in any letter case, enables detection. A missing key gives false.
                 this.IsTrackingDetectionEnabled = configKeyHelper.GetAppValue(Constants.ConfigKey.GlobalFGChangesNetFilter)?.ToLower() == "true";
                 Task<MIDALINDashboardModel>.Factory.StartNew(GetDashboardDetails);

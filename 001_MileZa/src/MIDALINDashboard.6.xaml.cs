@@ -613,7 +613,7 @@ namespace MileZa
                 if (dateinstalled == DateTime.MinValue)
                     lastUpdated = "";
                 else
-                    lastUpdated = dateinstalled.ToString("MM/dd/yyyy");
+                    lastUpdated = midalinHelper.GetLastUpdatedStatus(dateinstalled);
 
                 if (mainVersion != "")
                 {

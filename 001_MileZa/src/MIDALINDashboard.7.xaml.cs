@@ -666,7 +666,6 @@ namespace MileZa
             privacyActivationIndicator.ProgressBorderBrush = System.Windows.Media.Brushes.Gainsboro;
             privacyActivationIndicator.SetBinding(CircularIndicator.ProgressValueProperty, nameof(PrivacyScoreValue));
             privacyActivationIndicator.SetBinding(CircularIndicator.ProgressStartValueProperty, nameof(PrivacyScoreStartValue));
-            privacyActivationIndicator.Loaded += privacyActivationIndicator_Loaded;
             StackPanel dashboardStatistics = new StackPanel
             {
                 Children =
@@ -687,9 +686,18 @@ namespace MileZa
             };
             Button improvePrivacyConditionButton = new Button { Content = "Improve my privacy" };
             improvePrivacyConditionButton.Click += btnImprovePrivacyCondition_Click;
+            // one card per tracking row, here and in the report; its copy button runs CopySourceCommand with the row's source (OnCopyCommand)
+            FrameworkElementFactory trackingCard = new FrameworkElementFactory(typeof(TrackingReportCard));
+            trackingCard.SetBinding(TrackingReportCard.TrackSourceProperty, new System.Windows.Data.Binding(nameof(SDK.Model.TrackingDetails.TrackingSource)));
+            trackingCard.SetBinding(TrackingReportCard.TrackScriptProperty, new System.Windows.Data.Binding(nameof(SDK.Model.TrackingDetails.TrackingChildSource)));
+            trackingCard.SetBinding(TrackingReportCard.TrackingTimeProperty, new System.Windows.Data.Binding(nameof(SDK.Model.TrackingDetails.TrackingDateTimeStatus)));
+            trackingCard.SetBinding(TrackingReportCard.IsBlockedProperty, new System.Windows.Data.Binding(nameof(SDK.Model.TrackingDetails.IsBlocked)));
+            trackingCard.SetBinding(TrackingReportCard.ShowNewLabelProperty, new System.Windows.Data.Binding(nameof(SDK.Model.TrackingDetails.IsNew)));
+            trackingCard.SetBinding(TrackingReportCard.CopyCommandProperty, new System.Windows.Data.Binding(nameof(CopySourceCommand)) { Source = this });
+            DataTemplate trackingCardTemplate = new DataTemplate { VisualTree = trackingCard };
             // both lists are filled item by item (FillTopFiveTrackingSitesDetails, ReadTrackingEntries), so they take templates, not ItemsSource
             lstTopFiveTrackingSites = new ListBox { ItemTemplate = TextTemplate(nameof(TopTrackingWebsites.SiteName), nameof(TopTrackingWebsites.TrackingCount)) };
-            lstPotentialTrackingActivityList = new ListBox { ItemTemplate = TextTemplate(nameof(SDK.Model.TrackingDetails.TrackingSource), nameof(SDK.Model.TrackingDetails.TrackingDateTimeStatus)), MaxHeight = 150 };
+            lstPotentialTrackingActivityList = new ListBox { ItemTemplate = trackingCardTemplate, MaxHeight = 150 };
             lstPotentialTrackingActivityList.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(lstPotentialTrackingActivityList_ScrollChanged));
             Button viewAllTrackingActivityButton = new Button { Content = "View all tracking activity" };
             viewAllTrackingActivityButton.Click += lnkViewAllTrackingActivity_Click;
@@ -800,7 +808,7 @@ namespace MileZa
             ComboBoxFilterTime = new ComboBox { ItemsSource = Enum.GetValues(typeof(TrackingFilterTime)) };
             ComboBoxFilterTime.SetBinding(ComboBox.SelectedIndexProperty, nameof(TrackingFilterTimeValue));
             ComboBoxFilterTime.SelectionChanged += ComboBoxFilterTime_SelectionChanged;
-            ListBoxTrackingActivityReport = new ListBox { ItemTemplate = TextTemplate(nameof(SDK.Model.TrackingDetails.TrackingSource), nameof(SDK.Model.TrackingDetails.TrackingDateTimeStatus)), MaxHeight = 150 };
+            ListBoxTrackingActivityReport = new ListBox { ItemTemplate = trackingCardTemplate, MaxHeight = 150 };
             ListBoxTrackingActivityReport.SetBinding(ItemsControl.ItemsSourceProperty, nameof(TrackingActivityReport));
             ListBoxTrackingActivityReport.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(ListBoxTrackingActivityReport_ScrollChanged));
             TrackingActivityPanel = new Grid
@@ -819,7 +827,21 @@ namespace MileZa
                 Header = "Tracking and fingerprint",
                 Content = new StackPanel { Children = { TrackingActivityPanel, clearFingerprintChangesText, ListBoxFingurePrintChangesReport } }
             };
-            tabReportsPrivacyScore = new TabItem { Header = "Privacy score" };
+            // one card for each part of the score; a click runs PrivacyScoreCardClickCommand with the card's type (OnPrivacyScoreCardClickCommand)
+            tabReportsPrivacyScore = new TabItem
+            {
+                Header = "Privacy score",
+                Content = new StackPanel
+                {
+                    Children =
+                    {
+                        PrivacyScoreCard("Browsers", "Unprotected browsers", nameof(UnProtectedBrowserList)),
+                        PrivacyScoreCard("CookieRemoval", "Cookie removal", nameof(CookieSchedulerStatus)),
+                        PrivacyScoreCard("CookieWhitelist", "Whitelisted sites", nameof(CookieWhiteListCount)),
+                        PrivacyScoreCard("TrackingDetection", "Tracking detection", nameof(IsTrackingDetectionEnabled))
+                    }
+                }
+            };
             TabControl reportTabControl = new TabControl();
             reportTabControl.Items.Add(tabReportsTrackingFingerprint);
             reportTabControl.Items.Add(tabReportsPrivacyScore);
@@ -914,6 +936,17 @@ namespace MileZa
                 row.AppendChild(text);
             }
             return new DataTemplate { VisualTree = row };
+        }
+
+        /// <summary>
+        /// a privacy score card of the given type, showing one of the window's properties as its value
+        /// </summary>
+        private static PrivacyScoreStatusCard PrivacyScoreCard(string cardType, string title, string valueProperty)
+        {
+            PrivacyScoreStatusCard card = new PrivacyScoreStatusCard { CardType = cardType, Title = title };
+            card.SetBinding(PrivacyScoreStatusCard.TitleValueProperty, valueProperty);
+            card.SetBinding(PrivacyScoreStatusCard.ClickCommandProperty, nameof(PrivacyScoreCardClickCommand));
+            return card;
         }
 
         /// <summary>

@@ -61,7 +61,12 @@ namespace MileZa
 
         private DateTime AppInstalledOn;
         private int LastShownTrackingActivityID;
-        private string lastUpdated, thisVersion, nextVersion;
+        /// <summary>
+        /// The names MSIInfoCheck and UpdateResultProc write the settings' version lines under.
+        /// </summary>
+        private string lastUpdated { get { return LastUpdatedStatus; } set { LastUpdatedStatus = value; } }
+        private string thisVersion { get { return CurrentVersion; } set { CurrentVersion = value; } }
+        private string nextVersion { get { return LatestVersion; } set { LatestVersion = value; } }
 
         /// <summary>
         /// The operating system's name, such as "Microsoft Windows 10 Pro"; empty until read.
@@ -641,6 +646,7 @@ namespace MileZa
                 StratTrackingTimer();
                 StratNetFilterTimer();
                 midalinHelper.ClearOldEllaLioEntires();
+                MSIInfoCheck();
 
                 CurrentScreenName = GAConfig.Screenview.Dashboard;
                 gaHelper.ScreenviewCallout(CurrentScreenName, GetGACDParameters());

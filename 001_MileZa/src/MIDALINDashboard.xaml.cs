@@ -579,6 +579,8 @@ namespace MileZa
                         AppInstalledOn = instlDateStr.ToLocalDateTime();
 
                         notifyIcon = (TaskbarIcon)this.FindResource("NotifyIcon");
+                        // A double-click on the tray icon shows the window as the MIDALIN-GLOBAL_SetForeground listener does.
+                        notifyIcon.TrayMouseDoubleClick += (s, e) => { ShowInTaskbar = true; Show(); WindowState = WindowState.Normal; };
 
                         TrackingActivityReport = new ObservableCollection<TrackingDetails>();
                         FingurePrintChangesReport = new ObservableCollection<ObfuscationDetails>();

@@ -31,6 +31,11 @@ namespace Hardcodet.Wpf.TaskbarNotification
         private Popup customBalloon;
         private readonly DispatcherTimer balloonCloseTimer = new DispatcherTimer();
 
+        /// <summary>
+        /// Raised when the tray icon is double-clicked.
+        /// </summary>
+        public event RoutedEventHandler TrayMouseDoubleClick;
+
         static TaskbarIcon()
         {
             VisibilityProperty.OverrideMetadata(typeof(TaskbarIcon), new FrameworkPropertyMetadata(Visibility.Visible,
@@ -43,6 +48,7 @@ namespace Hardcodet.Wpf.TaskbarNotification
             notifyIcon.Text = "MIDALIN AntiTrack";
             notifyIcon.Visible = true;
             balloonCloseTimer.Tick += (s, e) => CloseBalloon();
+            notifyIcon.DoubleClick += (s, e) => TrayMouseDoubleClick?.Invoke(this, new RoutedEventArgs());
         }
 
         /// <summary>
