@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace MileZa.Tests
@@ -56,19 +57,39 @@ namespace MileZa.Tests
         }
 
         [Fact]
-        public void ClearingCookiesEmptiesTheCookieStoreAndLeavesTheRest()
+        public void ClearingCookiesKeepsTheWhitelistedAndLeavesTheRest()
         {
             using (var db = new TestDatabase())
             {
                 string profile = Directory.CreateDirectory(Path.Combine(db.Folder, "Google", "Chrome", "User Data", "Default")).FullName;
                 string cookies = Path.Combine(profile, "Cookies"), logins = Path.Combine(profile, "Login Data");
-                Sql(cookies, "CREATE TABLE cookies (host_key TEXT); INSERT INTO cookies VALUES ('a.example'), ('b.example')");
+                File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(db.Folder, "CalriVo", "CalriVoFiles")).FullName, "CookieWhitelist.txt"), "bank.example\n");
+                Sql(cookies, "CREATE TABLE cookies (host_key TEXT); INSERT INTO cookies VALUES ('a.example'), ('.bank.example')");
                 Sql(logins, "CREATE TABLE logins (origin_url TEXT); INSERT INTO logins VALUES ('https://a.example')");
 
                 new BrowserFingerprinting().ClearChromeHistoryAndStoredData(new List<BrowserAttribute> { BrowserAttribute.Cookies });
 
-                Assert.Equal(0L, Sql(cookies, "SELECT COUNT(*) FROM cookies"));
+                Assert.Equal(".bank.example", Sql(cookies, "SELECT group_concat(host_key) FROM cookies"));
                 Assert.Equal(1L, Sql(logins, "SELECT COUNT(*) FROM logins"));
+            }
+        }
+
+        [Fact]
+        public async Task ReportLoadsAtOnceBothReturnTheirRows()
+        {
+            using (var db = new TestDatabase())
+            {
+                db.Scalar("INSERT INTO TrackOFFEntries (TrackOFFEntryDate, ParentURL, ChildURL) VALUES (@date, 'http://site.example', ''), (@date, '', '')",
+                    new SQLiteParameter("@date", DateTime.Now));
+                var fingerprinting = new BrowserFingerprinting();
+
+                for (int i = 0; i < 50; i++)
+                {
+                    var attempts = Task.Run(() => fingerprinting.GetPotentialTrackingAttempts(5));
+                    var changes = Task.Run(() => fingerprinting.GetFingerprintChanges(5));
+                    Assert.Single(await attempts);
+                    Assert.Single(await changes);
+                }
             }
         }
 

@@ -72,9 +72,8 @@ namespace MileZa.Tests
         public void NothingProtectedOrScheduledCostsForEveryBrowserMissingToo()
         {
             Install("chrome.exe");
-            WriteAppFile(@"CalriVoFiles\CookieWhitelist.txt");
 
-            // 100, less 10 and 6 for Chrome unprotected and unscheduled, and 10 and 6 for each of the four missing.
+            // No whitelist file yet, as on a first start. 100, less 10 and 6 for Chrome unprotected and unscheduled, and 10 and 6 for each of the four missing.
             Assert.Equal(20, helper.GetPrivacyScore());
         }
 

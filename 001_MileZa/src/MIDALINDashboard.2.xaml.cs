@@ -665,6 +665,7 @@ namespace MileZa
                     TotalCookieCleared = cookhavgfromdb + totalCookiesCleared;
                     CookieClearedByWeek = CookieClearedByWeek + totalCookiesCleared;
                     CookieClearedToday = CookieClearedToday + totalCookiesCleared;
+                    RecordCookiesLastCleared();
                     //updating the registry key of uninstall with p_atcd key.
                     var regHandle = Registry.CurrentUser.OpenSubKey(MileZa.ModelHelper.Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true);
                     if (regHandle != null)
@@ -760,6 +761,7 @@ namespace MileZa
                     TotalCookieCleared = cookhavgfromdb + totalCookiesCleared;
                     CookieClearedByWeek = CookieClearedByWeek + totalCookiesCleared;
                     CookieClearedToday = CookieClearedToday + totalCookiesCleared;
+                    RecordCookiesLastCleared();
                     //updating the registry key of uninstall with p_atcd key.
                     var regHandle = Registry.CurrentUser.OpenSubKey(MileZa.ModelHelper.Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true);
                     if (regHandle != null)

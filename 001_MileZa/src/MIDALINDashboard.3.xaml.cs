@@ -111,6 +111,7 @@ namespace MileZa
                     // The weekly and daily counters only receive this run's delta.
                     CookieClearedByWeek += totalCookiesCleared;
                     CookieClearedToday += totalCookiesCleared;
+                    RecordCookiesLastCleared();
 
                     // A second running sum is kept in the registry. If the key does not exist,
                     // this step is skipped without error.
@@ -190,6 +191,7 @@ namespace MileZa
                     TotalCookieCleared = totalCookiesRemoved + totalCookiesCleared;
                     CookieClearedByWeek += totalCookiesCleared;
                     CookieClearedToday += totalCookiesCleared;
+                    RecordCookiesLastCleared();
 
                     using (RegistryKey key12 = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
                     {
@@ -265,6 +267,7 @@ namespace MileZa
                     TotalCookieCleared = totalCookiesRemoved + totalCookiesCleared;
                     CookieClearedByWeek += totalCookiesCleared;
                     CookieClearedToday += totalCookiesCleared;
+                    RecordCookiesLastCleared();
 
                     using (RegistryKey key12 = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
                     {
@@ -380,6 +383,18 @@ namespace MileZa
 
 
         #region Other Methods
+
+        /// <summary>
+        /// Records now as the time cookies were last cleared, in the config and on the dashboard.
+        /// The scheduled clears and the clear-now popup call it.
+        /// </summary>
+        internal void RecordCookiesLastCleared()
+        {
+            string lastCleared = DateTime.Now.ToString(System.Globalization.CultureInfo.CurrentUICulture);
+            new ConfigKeyHelper().Update(Constants.ConfigKey.CookiesLastCleared, lastCleared);
+            CookiesLastCleared = lastCleared;
+            CookiesLastClearedStatus = midalinHelper.GetCookieLastCleared(lastCleared);
+        }
 
         /// <summary>
         /// Returns a delay in minutes drawn from the TimerStart and TimerEnd config values. If

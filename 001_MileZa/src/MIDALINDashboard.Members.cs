@@ -252,6 +252,7 @@ namespace MileZa
             set
             {
                 _cookieClearedByWeek = value;
+                new ConfigKeyHelper().Update(ConfigKey.CookieClearedByWeek, Convert.ToString(value));
                 OnPropertyChanged("CookieClearedByWeek");
             }
         }
@@ -262,6 +263,7 @@ namespace MileZa
             set
             {
                 _cookieClearedToday = value;
+                new ConfigKeyHelper().Update(ConfigKey.CookieClearedToday, Convert.ToString(value));
                 OnPropertyChanged("CookieClearedToday");
             }
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -211,10 +210,7 @@ namespace MileZa
         /// </summary>
         private void UpdateClearedTotals(int cookiesCleared)
         {
-            string lastCleared = DateTime.Now.ToString(CultureInfo.CurrentUICulture);
-            configKeyHelper.Update(Constants.ConfigKey.CookiesLastCleared, lastCleared);
-            dashboard.CookiesLastCleared = lastCleared;
-            dashboard.CookiesLastClearedStatus = midalinHelper.GetCookieLastCleared(lastCleared);
+            dashboard.RecordCookiesLastCleared();
 
             int totalCookiesCleared;
             int.TryParse(configKeyHelper.GetAppValue(Constants.ConfigKey.TotalCookiesCleared), out totalCookiesCleared);

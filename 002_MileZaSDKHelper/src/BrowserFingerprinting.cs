@@ -31,7 +31,11 @@ namespace MileZa.SDK
         private const string EdgeDataStore = @"Software\Classes\Local Settings\Software\Microsoft\Windows\CurrentVersion\AppContainer\Storage\microsoft.microsoftedge_8wekyb3d8bbwe\MicrosoftEdge\DataStore";
         #endregion
 
-        private readonly MIDALINEntriesHelper entriesHelper = new MIDALINEntriesHelper();
+        /// <summary>
+        /// A new entries helper for each call: one helper's single connection field can't serve
+        /// calls on two threads at once, as the Reports tab makes them.
+        /// </summary>
+        private MIDALINEntriesHelper entriesHelper => new MIDALINEntriesHelper();
 
         #region History
         /// <summary>
@@ -342,7 +346,7 @@ namespace MileZa.SDK
                     switch (attribute)
                     {
                         case BrowserAttribute.Cookies:
-                            RunOnStore(Path.Combine(profile, "cookies.sqlite"), "DELETE FROM moz_cookies");
+                            ClearCookies(Path.Combine(profile, "cookies.sqlite"), "moz_cookies", "baseDomain");
                             break;
                         case BrowserAttribute.HistoryUrls:
                         case BrowserAttribute.BrowserHistorys:
@@ -474,8 +478,8 @@ namespace MileZa.SDK
                     switch (attribute)
                     {
                         case BrowserAttribute.Cookies:
-                            RunOnStore(Path.Combine(profile, "Cookies"), "DELETE FROM cookies");
-                            RunOnStore(Path.Combine(profile, "Network", "Cookies"), "DELETE FROM cookies");
+                            ClearCookies(Path.Combine(profile, "Cookies"), "cookies", "host_key");
+                            ClearCookies(Path.Combine(profile, "Network", "Cookies"), "cookies", "host_key");
                             break;
                         case BrowserAttribute.HistoryUrls:
                         case BrowserAttribute.BrowserHistorys:
@@ -520,9 +524,29 @@ namespace MileZa.SDK
         }
 
         /// <summary>
+        /// Deletes the cookies of a store but those of the sites on the user's cookie whitelist
+        /// (which the whitelist popup writes) and on the default one, matched as the cookie counts
+        /// match them.
+        /// </summary>
+        private static void ClearCookies(string file, string table, string column)
+        {
+            List<SQLiteParameter> parameters = new List<SQLiteParameter>();
+            string folder = Helper.Helper.GetLocalAppDataPath();
+            foreach (string list in new[] { Path.Combine(folder, "CalriVoFiles", "CookieWhitelist.txt"), Path.Combine(folder, "MIDALINAntiTrackFiles", "DefaultCookieWhitelist.txt") }.Where(File.Exists))
+                foreach (string site in File.ReadAllLines(list).Select(c => c.ToLower().Trim()).Distinct())
+                    parameters.Add(new SQLiteParameter("@p" + parameters.Count, "%" + site + "%"));
+            RunOnStore(file, parameters.ToArray(), "DELETE FROM " + table + string.Concat(parameters.Select((p, i) => (i == 0 ? " WHERE " : " AND ") + column + " NOT LIKE " + p.ParameterName)));
+        }
+
+        /// <summary>
         /// Runs the statements on one of a browser's SQLite stores, when the browser has it.
         /// </summary>
-        private static void RunOnStore(string file, params string[] statements)
+        private static void RunOnStore(string file, params string[] statements) { RunOnStore(file, new SQLiteParameter[0], statements); }
+
+        /// <summary>
+        /// Runs the statements, with the given parameters, on one of a browser's SQLite stores.
+        /// </summary>
+        private static void RunOnStore(string file, SQLiteParameter[] parameters, params string[] statements)
         {
             if (!File.Exists(file))
                 return;
@@ -533,7 +557,10 @@ namespace MileZa.SDK
                     connection.Open();
                     foreach (string statement in statements)
                         using (SQLiteCommand command = new SQLiteCommand(statement, connection))
+                        {
+                            command.Parameters.AddRange(parameters);
                             command.ExecuteNonQuery();
+                        }
                 }
             }
             catch (Exception ex)

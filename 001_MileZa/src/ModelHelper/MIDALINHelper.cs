@@ -2480,7 +2480,7 @@ namespace MileZa.ModelHelper
 
 
                 //score for white list
-                string[] fileContent = File.ReadAllLines(Constants.LocalAppDataFolder.LocalAppDataMIDALINPath + "\\CalriVoFiles\\CookieWhitelist.txt").ToArray();
+                string[] fileContent = ReadFileFromPath(Constants.LocalAppDataFolder.LocalAppDataMIDALINPath + "\\CalriVoFiles\\CookieWhitelist.txt");
                 // Each whitelist line costs 2, up to 5 lines, for a cap of 10. Six or more lines
                 // cost a flat 10.
                 if (fileContent.Length > 5)
