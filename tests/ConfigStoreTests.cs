@@ -1,7 +1,5 @@
 using MileZa.ModelHelper;
 using System;
-using System.Collections.Generic;
-using System.Data.SQLite;
 using Xunit;
 
 namespace MileZa.Tests

@@ -391,7 +391,7 @@ namespace MileZa
         internal void RecordCookiesLastCleared()
         {
             string lastCleared = DateTime.Now.ToString(System.Globalization.CultureInfo.CurrentUICulture);
-            new ConfigKeyHelper().Update(Constants.ConfigKey.CookiesLastCleared, lastCleared);
+            configKeyHelper.Update(Constants.ConfigKey.CookiesLastCleared, lastCleared);
             CookiesLastCleared = lastCleared;
             CookiesLastClearedStatus = midalinHelper.GetCookieLastCleared(lastCleared);
         }

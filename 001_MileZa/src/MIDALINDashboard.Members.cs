@@ -257,7 +257,7 @@ namespace MileZa
             set
             {
                 _cookieClearedByWeek = value;
-                new ConfigKeyHelper().Update(ConfigKey.CookieClearedByWeek, Convert.ToString(value));
+                configKeyHelper.Update(ConfigKey.CookieClearedByWeek, Convert.ToString(value));
                 OnPropertyChanged("CookieClearedByWeek");
             }
         }
@@ -268,7 +268,7 @@ namespace MileZa
             set
             {
                 _cookieClearedToday = value;
-                new ConfigKeyHelper().Update(ConfigKey.CookieClearedToday, Convert.ToString(value));
+                configKeyHelper.Update(ConfigKey.CookieClearedToday, Convert.ToString(value));
                 OnPropertyChanged("CookieClearedToday");
             }
         }
