@@ -90,7 +90,7 @@ namespace MileZa.Tests
             helper.IncrementTrackingAttemptCount();
             Models.TrackingAttempt count = helper.GetTrackingAttemptCount();
 
-            Assert.Equal(new[] { 1, 1, 10, 1, 7, 0 }, new[] { count.TrackingAttemptsBlocked_Total, count.TrackingAttemptsBlocked_Year,
+            Assert.Equal(new[] { 1, 1, 10, 1, 7, 1 }, new[] { count.TrackingAttemptsBlocked_Total, count.TrackingAttemptsBlocked_Year,
                 count.TrackingAttemptsBlocked_Month, count.TrackingAttemptsBlocked_Week, count.TrackingAttemptsBlocked_Yesterday, count.TrackingAttemptsBlocked_Today });
         }
 

@@ -439,9 +439,10 @@ namespace MileZa
                     }).ContinueWith((Task prev) =>
                     {
                         // Restores the saved values, then closes the subkeys before the parent
-                        // key.
-                        regCurrentKey?.SetValue("", CurrentSoundNotificationKey);
-                        regDefaultKey?.SetValue("", DefaultSoundNotificationKey);
+                        // key. A value saved blank was blanked by an earlier balloon still showing,
+                        // whose own restore puts the user's value back, so it is not written.
+                        if (!string.IsNullOrEmpty(CurrentSoundNotificationKey)) regCurrentKey?.SetValue("", CurrentSoundNotificationKey);
+                        if (!string.IsNullOrEmpty(DefaultSoundNotificationKey)) regDefaultKey?.SetValue("", DefaultSoundNotificationKey);
                         regDefaultKey?.Close();
                         regCurrentKey?.Close();
                         key?.Close();
@@ -782,6 +783,7 @@ namespace MileZa
                         if (regHandlefddc != null)
                         {                            
                             regHandlefddc.SetValue(EnumHelper.MIDALINRegistryEntries.FCCC.ToString(), Convert.ToString(fccc + totalCookiesCleared));
+                            regHandlefddc.Close();
                         }
                     }
                 }

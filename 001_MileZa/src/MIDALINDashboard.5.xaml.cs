@@ -401,9 +401,8 @@ namespace MileZa
                                 FingurePrintChangesReport?.Add(prev.Result[i]);
                             }
                         }
-                        // The empty panel is shown when fewer than two entries are listed, so a
-                        // single entry still shows it.
-                        ShowFingerprintChangedEmptyPanel = FingurePrintChangesReport.Count < 2;                    
+                        // The empty panel is shown only when no entry is listed.
+                        ShowFingerprintChangedEmptyPanel = FingurePrintChangesReport.Count < 1;                    
                     }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
             }

@@ -342,6 +342,7 @@ namespace MileZa
 	                };
                     midalinRegistryHelper.ReadRegistryKey(ref dicData, midalinKey);
                     midalinBuildNumber = Convert.ToString(dicData["DisplayVersion"]);
+                    midalinKey.Close();
                 }
 
                 productVersion = midalinBuildNumber;
@@ -368,14 +369,14 @@ namespace MileZa
                     key.SetValue("GUID", guid);
                     var dicCustomParam = GetGACDParameters(string.Empty, string.Empty);
                     dicCustomParam.Add("cm1", "1");
-                    gaHelper.EventActionCallout(GAConfig.Screenview.WelcomeScreen, GAConfig.EventCategory.Installation, Convert.ToString(key.GetValue("app_version")),
+                    gaHelper.EventActionCallout(GAConfig.Screenview.WelcomeScreen, GAConfig.EventCategory.Installation, GetProductVersion(),
                         string.Empty, string.Empty, dicCustomParam);
                     key.SetValue("ActNowSeen", "0");
                     key.SetValue("TrackingAttempts", "0");
 
-                    string url = AddressSetting("MILEZA_REPORT_URI", "http://127.0.0.1") + "/reportfirstrun.php";
+                    string url = AddressSetting("MILEZA_REPORT_URI", "https://127.0.0.1") + "/reportfirstrun.php";
                     string result = "";
-                    string data = "InstallDate=" + timeNow + "&Version=" + GetProductVersion() + "&Location=Elite-18" + "&GUID=" + guid + "&Email=" + emailPath;
+                    string data = "InstallDate=" + Uri.EscapeDataString(timeNow) + "&Version=" + Uri.EscapeDataString(GetProductVersion()) + "&Location=Elite-18" + "&GUID=" + guid + "&Email=" + Uri.EscapeDataString(emailPath);
                     using (WebClient client = new WebClient())
                     {
                         client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
@@ -417,6 +418,7 @@ namespace MileZa
                 {
                     UpdateEpochAtInstallForGuidExists(key);
                 }
+                key?.Close();
             }
             catch (Exception ex)
             {
@@ -478,9 +480,9 @@ namespace MileZa
                 var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(RegistryPath.UninstallMIDALINTimeVersionPath);
                 string emailPath = configKeyHelper.GetAppValue("UserEmail");
                 string guid = key.GetValue("GUID").ToString();
-                string url = AddressSetting("MILEZA_REPORT_URI", "http://127.0.0.1") + "/reportrevwire.php";
+                string url = AddressSetting("MILEZA_REPORT_URI", "https://127.0.0.1") + "/reportrevwire.php";
                 string result = "";
-                string data = "GUID=" + guid + "&Email=" + emailPath;
+                string data = "GUID=" + guid + "&Email=" + Uri.EscapeDataString(emailPath);
                 using (WebClient client = new WebClient())
                 {
                     client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
@@ -639,6 +641,9 @@ namespace MileZa
                 processInfo.RedirectStandardOutput = true;
 
                 var process = Process.Start(processInfo);
+                // Both redirected streams are drained as they fill, so a long output cannot block the command.
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
                 process.WaitForExit();
                 process.Close();
             }

@@ -103,7 +103,7 @@ namespace MileZa
                 if(!string.IsNullOrWhiteSpace(TotalTrackingAttempt)) parameters.Add("cd5", TotalTrackingAttempt);
                 if(!string.IsNullOrWhiteSpace(TotalCookies)) parameters.Add("cd6", TotalCookies);
                 if(TotalCookieCleared.HasValue) parameters.Add("cd7", Convert.ToString(TotalCookieCleared.Value));
-                if(!string.IsNullOrWhiteSpace(PrivacyScoreValue)) parameters.Add("cd8", IsBrowserEnabled ? "True" : "False");
+                parameters.Add("cd8", IsBrowserEnabled ? "True" : "False");
                 if(!string.IsNullOrWhiteSpace(UnProtectedBrowserList)) parameters.Add("cd9", UnProtectedBrowserList);
                 if(!string.IsNullOrWhiteSpace(CookiesLastCleared)) parameters.Add("cd10", CookiesLastCleared);
                 parameters.Add("cd11", IsTrackingDetectionEnabled ? "True" : "False");

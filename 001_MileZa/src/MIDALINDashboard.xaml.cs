@@ -692,6 +692,7 @@ namespace MileZa
                             }
                             catch (Exception)
                             { IsFreemiumAvailable = false; }
+                            aRedirect?.Close();
                             
 
                             CheckCalloutSuccess(Helper.GetEnumValueFromString<EnumHelper.MIDALINVersion>(MIDALINVersion));
@@ -749,7 +750,16 @@ namespace MileZa
 
                     }
                 }
+                uninstallMIDALINTimeVersionPath?.Close();
+                registryKey?.Close();
+            }
+            catch (Exception ex)
+            {
+                Helper.WriteLogEntries(ex, "MIDALINDashboard");
+            }
 
+            try
+            {
                 // DataContext is set before InitializeComponent so the XAML bindings resolve
                 // against this window as soon as they are created.
                 this.DataContext = this;

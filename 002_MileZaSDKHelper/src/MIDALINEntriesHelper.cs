@@ -66,6 +66,10 @@ namespace MileZa.SDK.Helper
                 Helper.WriteLogEntries(ex, "AEH - Insert");
                 return false;
             }
+            finally
+            {
+                ConnectionClose();
+            }
         }
 
         /// <summary>
@@ -255,6 +259,7 @@ namespace MileZa.SDK.Helper
             catch (Exception ex)
             {
                 Helper.WriteLogEntries(ex, "AEH - DeleteHistoryRecords");
+                ConnectionClose();
                 return false;
             }
         }

@@ -118,6 +118,7 @@ namespace MileZa.CustomControl
                 this.IsBlocked = isBlocked;
                 this.TrackingAttemptCount = trackingAttemptCount;
                 this.Message1 = message1;
+                this.Message = message2;
                 this.MIDALINDashboard = Application.Current.MainWindow as MIDALINDashboard;
                 if (this.MIDALINDashboard.AvLanguage == 1028)
                     this.Message2 = message2;

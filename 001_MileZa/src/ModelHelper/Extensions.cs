@@ -196,10 +196,9 @@ namespace MileZa.ModelHelper
                     case MIDALINLanguages.Spanish: 
                     case MIDALINLanguages.French: 
                     case MIDALINLanguages.Italian: 
-                        // In a custom format "/" and ":" are the current culture's separators, not
-                        // literals. Under a culture whose date separator is "." this prints
-                        // "04.03.2021".
-                        rtnVal = isDateOnly ? dateTime.ToString("dd/MM/yyyy") : dateTime.ToString("dd/MM/yyyy HH:mm:ss");
+                        // In a custom format "/" and ":" are the culture's separators, so the
+                        // invariant culture is given: every machine prints "04/03/2021".
+                        rtnVal = isDateOnly ? dateTime.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture) : dateTime.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
                         break;
 
                     case MIDALINLanguages.Japanese: 

@@ -127,6 +127,7 @@ namespace MileZa.ModelHelper
                         paramData.Add("cd2", Convert.ToString(reg.GetValue("GUID")));
                         if (!string.IsNullOrWhiteSpace(Convert.ToString(reg.GetValue("app_version"))))
                             paramData.Add("av", Convert.ToString(reg.GetValue("app_version")).ToTitleCase());
+                        reg.Close();
                     }
                     RegistryKey regKey = RegistryHelper.InitializeRegistry();
                     if (regKey != null)
@@ -140,10 +141,12 @@ namespace MileZa.ModelHelper
                         midalinRegistryHelper.ReadRegistryKey(ref keys, regKey);
 
                         paramData.Add("aiid", Convert.ToString(keys["DisplayVersion"]).ToTitleCase());
-                        // InstallerLanguage must parse as an integer; a blank value makes
-                        // Convert.ToInt32 throw and no hit is sent. Numbers without a mapped code
+                        // A blank InstallerLanguage reads as 0. Numbers without a mapped code
                         // fall back to "en-us".
-                        paramData.Add("ul", GetLanguageCodeFromId((MIDALINLanguages)Convert.ToInt32(keys["InstallerLanguage"])));
+                        int installerLanguage;
+                        int.TryParse(keys["InstallerLanguage"], out installerLanguage);
+                        paramData.Add("ul", GetLanguageCodeFromId((MIDALINLanguages)installerLanguage));
+                        regKey.Close();
                     }
 
                     #region Parameters
@@ -240,6 +243,7 @@ namespace MileZa.ModelHelper
                         eventParams.Add("cd2", Convert.ToString(reg.GetValue("GUID")));
                         if (!string.IsNullOrWhiteSpace(Convert.ToString(reg.GetValue("app_version"))))
                             eventParams.Add("av", Convert.ToString(reg.GetValue("app_version")).ToTitleCase());
+                        reg.Close();
                     }
 
                     RegistryKey regKey = RegistryHelper.InitializeRegistry();
@@ -253,7 +257,10 @@ namespace MileZa.ModelHelper
 
                         midalinRegistryHelper.ReadRegistryKey(ref keys, regKey);
                         eventParams.Add("aiid", Convert.ToString(keys["DisplayVersion"]).ToTitleCase());
-                        eventParams.Add("ul", GetLanguageCodeFromId((MIDALINLanguages)Convert.ToInt32(keys["InstallerLanguage"])));
+                        int installerLanguage;
+                        int.TryParse(keys["InstallerLanguage"], out installerLanguage);
+                        eventParams.Add("ul", GetLanguageCodeFromId((MIDALINLanguages)installerLanguage));
+                        regKey.Close();
                     }
 
                     #region Parameters

@@ -67,6 +67,10 @@ namespace MileZa.ModelHelper
                 Helper.WriteLogEntries(ex, "MIDALINEntriesHelper => Insert");
                 return false;
             }
+            finally
+            {
+                this.ConnectionClose();
+            }
         }
 
         /// <summary>
@@ -96,6 +100,10 @@ namespace MileZa.ModelHelper
             {
                 Helper.WriteLogEntries(ex, "MIDALINEntriesHelper => Delete");
                 return false;
+            }
+            finally
+            {
+                this.ConnectionClose();
             }
         }
 
@@ -189,6 +197,10 @@ namespace MileZa.ModelHelper
                 Helper.WriteLogEntries(ex, "MIDALINEntriesHelper => DeleteDG");
                 return false;
             }
+            finally
+            {
+                this.ConnectionClose();
+            }
         }
 
         /// <summary>
@@ -217,6 +229,10 @@ namespace MileZa.ModelHelper
             {
                 Helper.WriteLogEntries(ex, "MIDALINEntriesHelper => DeleteTracking");
                 return false;
+            }
+            finally
+            {
+                this.ConnectionClose();
             }
         }
 
@@ -559,6 +575,10 @@ namespace MileZa.ModelHelper
                 Helper.WriteLogEntries(ex, "MIDALINEntriesHelper => DeleteEntriesOfPrevWeek");
                 return false;
             }
+            finally
+            {
+                this.ConnectionClose();
+            }
         }
 
         /// <summary>
@@ -588,6 +608,10 @@ namespace MileZa.ModelHelper
             {
                 Helper.WriteLogEntries(ex, "MIDALINEntriesHelper => DeleteFoundJS");
                 return false;
+            }
+            finally
+            {
+                this.ConnectionClose();
             }
         }
 

@@ -551,6 +551,7 @@ namespace MileZa.ModelHelper
                     if (versionKey.GetValue("p_acp") == null) versionKey.SetValue("p_acp", string.Empty);
                     // The UI-last-used epoch starts at the time this value is first created.
                     if (versionKey.GetValue("epochSinceUILastUsed") == null) versionKey.SetValue("epochSinceUILastUsed", Convert.ToInt32(GetCurrentEpochTime()));
+                    versionKey.Close();
                 }
             }
             catch (Exception ex)
@@ -2248,6 +2249,16 @@ namespace MileZa.ModelHelper
                 }
                 else
                     configKeyHelper.Update(Constants.ConfigKey.TrackingAttemptsBlocked_Week, "1");
+
+                trackingAttempts = 0;
+                IsSucceed = false;
+                IsSucceed = int.TryParse(configKeyHelper.GetAppValue(Constants.ConfigKey.TrackingAttemptsBlocked_Today), out trackingAttempts);
+                if (IsSucceed)
+                {
+                    configKeyHelper.Update(Constants.ConfigKey.TrackingAttemptsBlocked_Today, (++trackingAttempts).ToString());
+                }
+                else
+                    configKeyHelper.Update(Constants.ConfigKey.TrackingAttemptsBlocked_Today, "1");
                 return true;
             }
             catch (Exception ex)
@@ -2804,15 +2815,17 @@ namespace MileZa.ModelHelper
                     }
                     commandText = string.IsNullOrEmpty(commandText) ? commandText : (commandText + ")");
                 }
-                var connection = new System.Data.SQLite.SQLiteConnection($"Data Source={cookiePath}");
+                using (var connection = new System.Data.SQLite.SQLiteConnection($"Data Source={cookiePath}"))
                 // With no whitelist entries there is no WHERE clause, and every cookie row is
                 // counted.
-                var command = new System.Data.SQLite.SQLiteCommand(string.IsNullOrEmpty(commandText) ? "SELECT COUNT(*) FROM COOKIES" : $"SELECT COUNT(*) FROM COOKIES WHERE {commandText}", connection);
-                command.Parameters.AddRange(parameters.ToArray());
+                using (var command = new System.Data.SQLite.SQLiteCommand(string.IsNullOrEmpty(commandText) ? "SELECT COUNT(*) FROM COOKIES" : $"SELECT COUNT(*) FROM COOKIES WHERE {commandText}", connection))
+                {
+                    command.Parameters.AddRange(parameters.ToArray());
 
-                connection.Open();
-                // A locked or missing database throws, and the count is 0.
-                return Convert.ToInt32(command.ExecuteScalar());
+                    connection.Open();
+                    // A locked or missing database throws, and the count is 0.
+                    return Convert.ToInt32(command.ExecuteScalar());
+                }
             }
             catch (Exception ex)
             {
@@ -2843,12 +2856,14 @@ namespace MileZa.ModelHelper
                     }
                     commandText = string.IsNullOrEmpty(commandText) ? commandText : (commandText + ")");
                 }
-                var connection = new System.Data.SQLite.SQLiteConnection($"Data Source={cookiePath}");
-                var command = new System.Data.SQLite.SQLiteCommand(string.IsNullOrEmpty(commandText) ? "SELECT COUNT(*) FROM COOKIES" : $"SELECT COUNT(*) FROM COOKIES WHERE {commandText}", connection);
-                command.Parameters.AddRange(parameters.ToArray());
+                using (var connection = new System.Data.SQLite.SQLiteConnection($"Data Source={cookiePath}"))
+                using (var command = new System.Data.SQLite.SQLiteCommand(string.IsNullOrEmpty(commandText) ? "SELECT COUNT(*) FROM COOKIES" : $"SELECT COUNT(*) FROM COOKIES WHERE {commandText}", connection))
+                {
+                    command.Parameters.AddRange(parameters.ToArray());
 
-                connection.Open();
-                return Convert.ToInt32(command.ExecuteScalar());
+                    connection.Open();
+                    return Convert.ToInt32(command.ExecuteScalar());
+                }
             }
             catch (Exception ex)
             {
@@ -2880,13 +2895,15 @@ namespace MileZa.ModelHelper
                     }
                     commandText = string.IsNullOrEmpty(commandText) ? commandText : (commandText + ")");
                 }
-                var connection = new System.Data.SQLite.SQLiteConnection($"Data Source={cookiePath}");
-                var command = new System.Data.SQLite.SQLiteCommand(string.IsNullOrEmpty(commandText) ? "SELECT COUNT(*) FROM moz_cookies" : $"SELECT COUNT(*) FROM moz_cookies WHERE {commandText}", connection);
-                command.Parameters.AddRange(parameters.ToArray());
+                using (var connection = new System.Data.SQLite.SQLiteConnection($"Data Source={cookiePath}"))
+                using (var command = new System.Data.SQLite.SQLiteCommand(string.IsNullOrEmpty(commandText) ? "SELECT COUNT(*) FROM moz_cookies" : $"SELECT COUNT(*) FROM moz_cookies WHERE {commandText}", connection))
+                {
+                    command.Parameters.AddRange(parameters.ToArray());
 
-                connection.Open();
-                int cookieCount = Convert.ToInt32(command.ExecuteScalar());
-                return cookieCount;
+                    connection.Open();
+                    int cookieCount = Convert.ToInt32(command.ExecuteScalar());
+                    return cookieCount;
+                }
             }
             catch (Exception ex)
             {

@@ -17,11 +17,11 @@ namespace Upd
                 // The callback is stored in a static field so the managed delegate outlives the
                 // native code's use of its function pointer. If a local delegate were collected,
                 // the native call back into it would crash. Each new instance overwrites the
-                // field, so callbacks go through the most recently built instance.
+                // field, so later registrations go through the most recently built instance; a
+                // delegate already handed to the native side stays in fnHandedCallBacksUpd.
                 fnCallBackUpd = new UpdateCheck.cbResultProcUpd(this.ResultProcUpd);
                 // GC.KeepAlive only extends lifetime up to this point. The native side can keep
-                // holding the callback because fnCallBackUpd is a static field, which stays
-                // rooted.
+                // holding the callback because SetBackgroundCheck roots it in a static list.
                 GC.KeepAlive((Delegate)UpdateCheck.fnCallBackUpd);
                 GC.KeepAlive((object)this);
             }
@@ -283,8 +283,11 @@ namespace Upd
                 // Here the event delegate is rooted by its static field, not by this KeepAlive.
                 GC.KeepAlive((Delegate)UpdateCheck.OnResultUpd);
                 this.InitResProp();
-                // The native side receives the static fnCallBackUpd and not Event. Results reach
+                // The native side receives the static fnCallBackUpd and not Event, and it stays
+                // rooted even when a later instance replaces the field. Results reach
                 // Event through ResultProcUpd, which raises OnResultUpd.
+                if (!UpdateCheck.fnHandedCallBacksUpd.Contains(UpdateCheck.fnCallBackUpd))
+                    UpdateCheck.fnHandedCallBacksUpd.Add(UpdateCheck.fnCallBackUpd);
                 this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncSetBackgroundCheck64((ushort)3, this.m_lKeyIDEx1, (ushort)0, (ushort)0, (ushort)0, -5, (ushort)dwCmd, UpdateCheck.fnCallBackUpd) : (int)UpdateCheck.fncSetBackgroundCheck32((ushort)3, this.m_lKeyIDEx1, (ushort)0, (ushort)0, (ushort)0, -5, (ushort)dwCmd, UpdateCheck.fnCallBackUpd);
                 this.m_strErrStr = this.GetErrStr(this.m_nErrCode);
                 if (this.m_nErrCode == 0)
@@ -826,6 +829,10 @@ namespace Upd
         /// Static so the callback delegate stays reachable for the whole process lifetime.
         /// </summary>
         private static UpdateCheck.cbResultProcUpd fnCallBackUpd;
+        /// <summary>
+        /// Every callback handed to the native side, kept reachable after fnCallBackUpd moves on.
+        /// </summary>
+        private static readonly System.Collections.Generic.List<UpdateCheck.cbResultProcUpd> fnHandedCallBacksUpd = new System.Collections.Generic.List<UpdateCheck.cbResultProcUpd>();
         private UpdateCheck.evResultProcUpd LastResultProcUpd;
         private uint m_lKeyID;
         private int m_nProgramID;
