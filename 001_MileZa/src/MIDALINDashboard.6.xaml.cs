@@ -364,19 +364,20 @@ namespace MileZa
                 string emailPath = configKeyHelper.GetAppValue("UserEmail");
                 if (key == null)
                 {
+                    string productVersion = GetProductVersion();
                     key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(RegistryPath.UninstallMIDALINTimeVersionPath);
                     key.SetValue("CalriVo", timeNow);
                     key.SetValue("GUID", guid);
                     var dicCustomParam = GetGACDParameters(string.Empty, string.Empty);
                     dicCustomParam.Add("cm1", "1");
-                    gaHelper.EventActionCallout(GAConfig.Screenview.WelcomeScreen, GAConfig.EventCategory.Installation, GetProductVersion(),
+                    gaHelper.EventActionCallout(GAConfig.Screenview.WelcomeScreen, GAConfig.EventCategory.Installation, productVersion,
                         string.Empty, string.Empty, dicCustomParam);
                     key.SetValue("ActNowSeen", "0");
                     key.SetValue("TrackingAttempts", "0");
 
                     string url = AddressSetting("MILEZA_REPORT_URI", "https://127.0.0.1") + "/reportfirstrun.php";
                     string result = "";
-                    string data = "InstallDate=" + Uri.EscapeDataString(timeNow) + "&Version=" + Uri.EscapeDataString(GetProductVersion()) + "&Location=Elite-18" + "&GUID=" + guid + "&Email=" + Uri.EscapeDataString(emailPath);
+                    string data = "InstallDate=" + Uri.EscapeDataString(timeNow) + "&Version=" + Uri.EscapeDataString(productVersion) + "&Location=Elite-18" + "&GUID=" + guid + "&Email=" + Uri.EscapeDataString(emailPath);
                     using (WebClient client = new WebClient())
                     {
                         client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";

@@ -53,7 +53,6 @@ namespace MileZa.SDK.Helper
                 sqlcmd.Parameters.AddWithValue("@childUrl", childUrl);
                 int result = sqlcmd.ExecuteNonQuery();
                 sqlcmd.Dispose();
-                ConnectionClose();
 
                 // True only when the insert reported at least one affected row.
                 if (result > 0)

@@ -53,7 +53,6 @@ namespace MileZa.ModelHelper
                 cmd.Parameters.AddWithValue("@childUrl", childUrl);
                 var res = cmd.ExecuteNonQuery();
                 cmd.Dispose();
-                this.ConnectionClose();
                 // False means either that nothing was written or that the insert threw, which is
                 // logged in the catch.
                 if (res > 0)
@@ -89,7 +88,6 @@ namespace MileZa.ModelHelper
                 cmd.CommandText = "DELETE FROM TrackOFFEntries";
                 var res = cmd.ExecuteNonQuery();
                 cmd.Dispose();
-                this.ConnectionClose();
                 if (res > 0)
                 {
                     return true;
@@ -185,7 +183,6 @@ namespace MileZa.ModelHelper
                 cmd.CommandText = "DELETE FROM TrackOFFEntries where ParentUrl='' and ChildUrl=''";
                 var res = cmd.ExecuteNonQuery();
                 cmd.Dispose();
-                this.ConnectionClose();
                 if (res > 0)
                 {
                     return true;
@@ -218,7 +215,6 @@ namespace MileZa.ModelHelper
                 cmd.CommandText = "DELETE FROM TrackOFFEntries where ParentUrl<>''";
                 var res = cmd.ExecuteNonQuery();
                 cmd.Dispose();
-                this.ConnectionClose();
                 if (res > 0)
                 {
                     return true;
@@ -563,7 +559,6 @@ namespace MileZa.ModelHelper
                 cmd.CommandText = "DELETE FROM TrackOFFEntries WHERE TrackOFFEntryDate < DATEADD(day, -7, GETDATE())";
                 var res = cmd.ExecuteNonQuery();
                 cmd.Dispose();
-                this.ConnectionClose();
                 if (res > 0)
                 {
                     return true;
@@ -597,7 +592,6 @@ namespace MileZa.ModelHelper
                 cmd.CommandText = "DELETE FROM FoundJS WHERE id not in (select top 1000 id from FoundJS order by ID desc)";
                 var res = cmd.ExecuteNonQuery();
                 cmd.Dispose();
-                this.ConnectionClose();
                 if (res > 0)
                 {
                     return true;
