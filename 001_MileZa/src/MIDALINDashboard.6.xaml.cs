@@ -596,6 +596,7 @@ namespace MileZa
                         {"InstallDate", ""}
 	                };
                     midalinRegistryHelper.ReadRegistryKey(ref dicData, midalinKey);
+                    midalinKey.Close();
                     var midalinDateinstalled = dicData["InstallDate"].ToString();
                     var midalinBuildNumber = Convert.ToString(dicData["DisplayVersion"]);
 
