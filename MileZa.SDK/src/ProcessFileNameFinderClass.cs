@@ -13,7 +13,7 @@ namespace MileZa.SDK
         /// The executable file names of the running processes, such as "chrome.exe", in lower case.
         /// The set ignores case, so "MicrosoftEdge.exe" is found as well.
         /// </summary>
-        public static HashSet<string> GetAllRunningProcessFilePaths()
+        public static HashSet<string> GetAllRunningProcessFileNames()
         {
             HashSet<string> fileNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             try
@@ -26,7 +26,7 @@ namespace MileZa.SDK
             }
             catch (Exception ex)
             {
-                Helper.Helper.WriteLogEntries(ex, "ProcessFileNameFinderClass => GetAllRunningProcessFilePaths");
+                Helper.Helper.WriteLogEntries(ex, "ProcessFileNameFinderClass => GetAllRunningProcessFileNames");
             }
             return fileNames;
         }

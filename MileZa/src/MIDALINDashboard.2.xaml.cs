@@ -593,7 +593,7 @@ namespace MileZa
         {
             // The list of running processes is taken once, before anything is cleared. It decides
             // below whether IE is open.
-            HashSet<string> processList = ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+            HashSet<string> processList = ProcessFileNameFinderClass.GetAllRunningProcessFileNames();
             bfp = new MileZa.SDK.BrowserFingerprinting();
             int totalCookiesCleared = 0;
             int tempCookies = 0;
@@ -694,7 +694,7 @@ namespace MileZa
         {
             // The list of running processes is taken once, before anything is cleared. It decides
             // below whether Edge is open.
-            HashSet<string> processList = ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+            HashSet<string> processList = ProcessFileNameFinderClass.GetAllRunningProcessFileNames();
             bfp = new MileZa.SDK.BrowserFingerprinting();
             int totalCookiesCleared = 0;
             int tempCookies = 0;

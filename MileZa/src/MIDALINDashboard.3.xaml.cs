@@ -44,7 +44,7 @@ namespace MileZa
         private void ClearCookiesCH(object sender, System.EventArgs e)
         {
             //Verify Process for Chrome to work
-            HashSet<string> allFilesPath = ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+            HashSet<string> allFilesPath = ProcessFileNameFinderClass.GetAllRunningProcessFileNames();
             // Replaces the shared bfp field, which dtNFCheckTimer_Tick also uses.
             bfp = new BrowserFingerprinting();
             int totalCookiesCleared = 0;
@@ -140,7 +140,7 @@ namespace MileZa
         private void ClearCookiesFF(object sender, System.EventArgs e)
         {
             //Verify Process for Firefox to work
-            HashSet<string> allFilesPath = ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+            HashSet<string> allFilesPath = ProcessFileNameFinderClass.GetAllRunningProcessFileNames();
             bfp = new BrowserFingerprinting();
             int totalCookiesCleared = 0;
             int newCookieCount = 0;
@@ -216,7 +216,7 @@ namespace MileZa
         private void ClearCookiesOpera(object sender, System.EventArgs e)
         {
             //Verify Process for Opera to work
-            HashSet<string> allFilesPath = ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+            HashSet<string> allFilesPath = ProcessFileNameFinderClass.GetAllRunningProcessFileNames();
             bfp = new BrowserFingerprinting();
             int totalCookiesCleared = 0;
             int newCookieCount = 0;
