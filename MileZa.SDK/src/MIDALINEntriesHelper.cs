@@ -189,8 +189,7 @@ namespace MileZa.SDK.Helper
                 while (sqldr.Read())
                 {
                     // Index 0 is TrackOFFEntryDate, because that is the only column selected.
-                    ObfuscationDetails ObfuscateDetailsdata = new ObfuscationDetails() { ObfuscatedDateTime = Helper.ToLocalDateTime(sqldr[0]) };
-                    ObfuscatedList.Add(ObfuscateDetailsdata);
+                    ObfuscatedList.Add(new ObfuscationDetails() { ObfuscatedDateTime = Helper.ToLocalDateTime(sqldr[0]) });
                 }
 
                 return ObfuscatedList;
