@@ -31,7 +31,7 @@ namespace MileZa.ModelHelper
     {
         private ConfigKeyHelper configKeyHelper = new ConfigKeyHelper();
         private BrowserFingerprinting bfp = new BrowserFingerprinting();
-        private MIDALINEntriesHelper hepler = new MIDALINEntriesHelper();
+        private MIDALINEntriesHelper entriesHelper = new MIDALINEntriesHelper();
         private System.Windows.Threading.DispatcherTimer dTSettings = new System.Windows.Threading.DispatcherTimer();
         private static object m = Type.Missing;
 
@@ -3969,7 +3969,7 @@ namespace MileZa.ModelHelper
                 // the catch below.
                 Task.Factory.StartNew(() =>
                 {
-                    var AllActivityDetailsList = hepler.GetAllActivityDetailsList();
+                    var AllActivityDetailsList = entriesHelper.GetAllActivityDetailsList();
                     var filteredMIDALINList = AllActivityDetailsList?.Where(x => !string.IsNullOrWhiteSpace(x.SourceUrl));
                     if (filteredMIDALINList?.Any() == true)
                     {
@@ -3991,7 +3991,7 @@ namespace MileZa.ModelHelper
 
                         if (lastrecord != null)
                         {
-                            hepler.DeleteTrackOffEntries(lastrecord.Id);
+                            entriesHelper.DeleteTrackOffEntries(lastrecord.Id);
                         }
                     }
 
@@ -4014,7 +4014,7 @@ namespace MileZa.ModelHelper
 
                         if (lastrecord != null)
                         {
-                            hepler.DeleteFingerPrintEntries(lastrecord.Id);
+                            entriesHelper.DeleteFingerPrintEntries(lastrecord.Id);
                         }
                     }
                 });
