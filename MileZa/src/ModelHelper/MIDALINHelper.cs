@@ -33,7 +33,7 @@ namespace MileZa.ModelHelper
         private BrowserFingerprinting bfp = new BrowserFingerprinting();
         private MIDALINEntriesHelper entriesHelper = new MIDALINEntriesHelper();
         private System.Windows.Threading.DispatcherTimer dTSettings = new System.Windows.Threading.DispatcherTimer();
-        private static object m = Type.Missing;
+        private static object missing = Type.Missing;
 
         ///<summary>
         /// To findout the windows with window handle.
@@ -3881,7 +3881,7 @@ namespace MileZa.ModelHelper
             {
                 object target = url;
                 // Type.Missing fills the optional Navigate2 arguments.
-                ie.Navigate2(ref target, ref m, ref m, ref m, ref m);
+                ie.Navigate2(ref target, ref missing, ref missing, ref missing, ref missing);
                 ie.Visible = true;
             }
             catch (Exception ex)
@@ -3903,7 +3903,7 @@ namespace MileZa.ModelHelper
             {
                 object target = url;
                 object navOpenInNewTab = BrowserNavConstants.navOpenInNewTab;
-                ie.Navigate2(ref target, ref navOpenInNewTab, ref m, ref m, ref m);
+                ie.Navigate2(ref target, ref navOpenInNewTab, ref missing, ref missing, ref missing);
                 ie.Visible = true;
             }
             catch (Exception ex)
