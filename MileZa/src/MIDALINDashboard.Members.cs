@@ -647,7 +647,7 @@ namespace MileZa
 
                 StratTrackingTimer();
                 StratNetFilterTimer();
-                midalinHelper.ClearOldEllaLioEntires();
+                midalinHelper.ClearOldEllaLioEntries();
                 MSIInfoCheck();
 
                 CurrentScreenName = GAConfig.Screenview.Dashboard;

@@ -3961,7 +3961,7 @@ namespace MileZa.ModelHelper
         /// Cleanup is performed at Application startup. CalriVo maintains 100 MIDALINList entries and 100 Fingerprint entries for last seven days. 
         ///</summary>
 
-        public void ClearOldEllaLioEntires()
+        public void ClearOldEllaLioEntries()
         {
             try
             {
@@ -4022,7 +4022,7 @@ namespace MileZa.ModelHelper
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINHelper => ClearOldEllaLioEntires");
+                Helper.WriteLogEntries(ex, "MIDALINHelper => ClearOldEllaLioEntries");
             }
         }
 
