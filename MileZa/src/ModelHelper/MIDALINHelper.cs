@@ -2913,11 +2913,11 @@ namespace MileZa.ModelHelper
         }
 
         /// <summary>
-        /// Get the File count without Whitelst.
+        /// Get the File count without Whitelist.
         /// </summary>
         /// <param name="folderPath">Folder path</param>
         /// <returns>file count as int</returns>
-        private int GetFileCountWithoutWhitelst(string folderPath)
+        private int GetFileCountWithoutWhitelist(string folderPath)
         {
             int count = 0;
             bool isCookieNotPresent = true;
@@ -2952,7 +2952,7 @@ namespace MileZa.ModelHelper
             }
             catch (Exception ex)
             {
-                if (Constants.AppSettingsConfig.debugLogging) Helper.WriteLogEntries(ex, "MIDALINHelper => GetFileCountWithoutWhitelst");
+                if (Constants.AppSettingsConfig.debugLogging) Helper.WriteLogEntries(ex, "MIDALINHelper => GetFileCountWithoutWhitelist");
             }
             return count;
         }
@@ -3042,7 +3042,7 @@ namespace MileZa.ModelHelper
         /// <param name="folderPath">Folder path</param>
         /// <returns>File count as int</returns>
         [Obsolete]
-        private int GetEdgeFileCountWithoutWhitelst(string folderPath)
+        private int GetEdgeFileCountWithoutWhitelist(string folderPath)
         {
             try
             {
@@ -3080,7 +3080,7 @@ namespace MileZa.ModelHelper
             }
             catch (Exception ex)
             {
-                if (Constants.AppSettingsConfig.debugLogging) Helper.WriteLogEntries(ex, "MIDALINHelper => GetEdgeFileCountWithoutWhitelst");
+                if (Constants.AppSettingsConfig.debugLogging) Helper.WriteLogEntries(ex, "MIDALINHelper => GetEdgeFileCountWithoutWhitelist");
                 return 0;
             }
         }
