@@ -1837,7 +1837,7 @@ namespace MileZa.ModelHelper
         /// To Verify that the Certificate provided url is valid or not
         ///</summary>
         ///<returns>true or false</returns>
-        public bool IsUpdatesUrlHasCertificateValid()
+        public bool IsUpdatesUrlCertificateValid()
         {
             try
             {
