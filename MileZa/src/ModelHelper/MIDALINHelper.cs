@@ -1464,18 +1464,18 @@ namespace MileZa.ModelHelper
         /// <summary>
         /// To Get the LA data Ellalio path. Alternate solution provided for AVGTS-2598 
         /// </summary>
-        /// <param name="isSucced">out bool. Yes if succeeded</param>
+        /// <param name="isSucceeded">out bool. Yes if succeeded</param>
         
-        public string GetLocalAppDataEllaLioPath(out bool isSucced)
+        public string GetLocalAppDataEllaLioPath(out bool isSucceeded)
         {
-            isSucced = false;
+            isSucceeded = false;
             string LocalAppDataEllaLioPath = string.Empty;
             try
             {
                 // An empty or unset LOCALAPPDATA falls through to the TEMP-based path below.
                 if (!String.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("LOCALAPPDATA")))
                 {
-                    isSucced = true;
+                    isSucceeded = true;
                     LocalAppDataEllaLioPath = Path.Combine(Environment.GetEnvironmentVariable("LOCALAPPDATA"), "CalriVo");
                     return LocalAppDataEllaLioPath;
                 }
@@ -1483,7 +1483,7 @@ namespace MileZa.ModelHelper
                 // This fallback still reports success. It builds the folder beside the parent of
                 // TEMP, on the assumption that TEMP sits directly under the local application data
                 // folder.
-                isSucced = true;
+                isSucceeded = true;
                 LocalAppDataEllaLioPath = Path.Combine(Directory.GetParent(Environment.GetEnvironmentVariable("TEMP")).FullName, "CalriVo");
                 return LocalAppDataEllaLioPath;
 
@@ -1491,7 +1491,7 @@ namespace MileZa.ModelHelper
             catch (Exception ex)
             {
                 Helper.WriteLogEntries(ex, "MIDALINHelper => GetLocalAppDataEllaLioPath");
-                isSucced = false;
+                isSucceeded = false;
                 return LocalAppDataEllaLioPath;
             }
 
@@ -1568,8 +1568,8 @@ namespace MileZa.ModelHelper
                     url = (string)regkey.GetValue(null);
                     regkey.Close();
                 }
-                char[] Seperator = { '"' };
-                string[] parse = url == null ? new string[0] : url.Split(Seperator);
+                char[] separator = { '"' };
+                string[] parse = url == null ? new string[0] : url.Split(separator);
 
                 // An unquoted command gives fewer than two parts, so the default handler is
                 // skipped and the running-browser checks below are tried.
@@ -3308,8 +3308,8 @@ namespace MileZa.ModelHelper
                     list = File.ReadAllLines(cookieWhiteListFilepath).ToList();
                     if (File.Exists(defaultCookieWhiteListFilepath))
                     {
-                        var defatultList = File.ReadAllLines(defaultCookieWhiteListFilepath).ToList();
-                        list = list.Union(defatultList).ToList();
+                        var defaultList = File.ReadAllLines(defaultCookieWhiteListFilepath).ToList();
+                        list = list.Union(defaultList).ToList();
                     }
                 }
 
@@ -3632,10 +3632,10 @@ namespace MileZa.ModelHelper
                         builder.Append("\",\"releaseNotesURI\":null,\"softDisabled\":false,\"foreignInstall\":false,\"hasBinaryComponents\":false,\"strictCompatibility\":false,\"locales\":[],");
 
                         builder.Append("\"targetApplications\":[{\"id\":\"{ec8030f7-c20a-464f-9b0e-13a3a9e97384}\",\"minVersion\":\"26.0\",\"maxVersion\":\"30.0\"}],\"targetPlatforms\":[],\"multiprocessCompatible\":false}");
-                        string extention = builder.ToString();
+                        string extension = builder.ToString();
                         // A comma is always added before the new entry. An empty array would then
                         // start with a comma.
-                        string content = json + "," + extention + json1;
+                        string content = json + "," + extension + json1;
                         File.WriteAllText(extensionsJson, content);
 
                         // Firefox is stopped so that it reloads extensions.json when restarted
