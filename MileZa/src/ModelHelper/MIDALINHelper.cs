@@ -1727,9 +1727,7 @@ namespace MileZa.ModelHelper
 
                 // The resx file is resolved against the current working directory, not the exe
                 // location.
-                ResXResourceSet resxSet = new ResXResourceSet(Directory.GetCurrentDirectory() + sResXFileName);
-
-                return resxSet;
+                return new ResXResourceSet(Directory.GetCurrentDirectory() + sResXFileName);
             }
             catch (Exception ex)
             {
@@ -1754,7 +1752,7 @@ namespace MileZa.ModelHelper
             try
             {
                 // A missing or unreadable file gives an empty array, not null.
-                fileContent = File.ReadAllLines(filePath).ToArray();
+                fileContent = File.ReadAllLines(filePath);
             }
             catch (Exception ex)
             {
@@ -2560,8 +2558,7 @@ namespace MileZa.ModelHelper
                 CultureInfo cultureInfo = CultureInfo.CurrentCulture;
                 // Week numbers follow the current culture's week rule and first day of the week.
                 // These can differ between machines.
-                int weekNumber = cultureInfo.Calendar.GetWeekOfYear(date, cultureInfo.DateTimeFormat.CalendarWeekRule, cultureInfo.DateTimeFormat.FirstDayOfWeek);
-                return weekNumber;
+                return cultureInfo.Calendar.GetWeekOfYear(date, cultureInfo.DateTimeFormat.CalendarWeekRule, cultureInfo.DateTimeFormat.FirstDayOfWeek);
             }
             catch (Exception ex)
             {
@@ -2901,8 +2898,7 @@ namespace MileZa.ModelHelper
                     command.Parameters.AddRange(parameters.ToArray());
 
                     connection.Open();
-                    int cookieCount = Convert.ToInt32(command.ExecuteScalar());
-                    return cookieCount;
+                    return Convert.ToInt32(command.ExecuteScalar());
                 }
             }
             catch (Exception ex)
@@ -3048,8 +3044,7 @@ namespace MileZa.ModelHelper
             {
                 int count = 0;
                 bool isCookieNotPresent = true;
-                var cookieWhitelists = new List<string>();
-                cookieWhitelists = ReadCookieWhiteListEntry();
+                var cookieWhitelists = ReadCookieWhiteListEntry();
 
                 foreach (var file in Directory.GetFiles(folderPath, "*", SearchOption.AllDirectories))
                 {
@@ -4067,7 +4062,6 @@ namespace MileZa.ModelHelper
         {
             try
             {
-                ConfigKeyHelper configKeyHelper = new ConfigKeyHelper();
                 List<ObfuscationRequest> obfuscationRequests = new List<ObfuscationRequest>();
                 bool result = false;
                 BrowserStatus browserStatus = GetFingerprintStatusforBrowsers();
