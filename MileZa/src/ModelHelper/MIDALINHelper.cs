@@ -592,7 +592,7 @@ namespace MileZa.ModelHelper
                     // 1033 is the fallback when the registry value is missing or does not parse.
                     // TryParse sets the out value to 0 on failure, and 0 then falls to the default
                     // case, which returns "en".
-                    int language = 1033;
+                    int language = (int)MIDALINLanguages.English;
                     int.TryParse(Convert.ToString(key.GetValue("InstallerLanguage")), out language);
                     switch ((MIDALINLanguages)language)
                     {
@@ -636,7 +636,7 @@ namespace MileZa.ModelHelper
                 string result = "en-us";
                 if (key != null)
                 {
-                    int language = 1033;
+                    int language = (int)MIDALINLanguages.English;
                     int.TryParse(Convert.ToString(key.GetValue("InstallerLanguage")), out language);
                     switch ((MIDALINLanguages)language)
                     {
@@ -1674,43 +1674,43 @@ namespace MileZa.ModelHelper
                 // A missing InstallerLanguage throws here, and the catch loads the neutral
                 // Resources.resx in English.
                 int lcid = Convert.ToInt32(key.GetValue("InstallerLanguage").ToString());
-                if (lcid == 1033)
+                if (lcid == (int)MIDALINLanguages.English)
                 {
                     sResXFileName = "\\Resources.en.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("en");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
                 }
-                else if (lcid == 1036)
+                else if (lcid == (int)MIDALINLanguages.French)
                 {
                     sResXFileName = "\\Resources.fr.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("fr");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr");
                 }
-                else if (lcid == 1031)
+                else if (lcid == (int)MIDALINLanguages.German)
                 {
                     sResXFileName = "\\Resources.de.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("de");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("de");
                 }
-                else if (lcid == 2052)
+                else if (lcid == (int)MIDALINLanguages.Chinese)
                 {
                     sResXFileName = "\\Resources.zh.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("zh");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("zh");
                 }
-                else if (lcid == 1049)
+                else if (lcid == (int)MIDALINLanguages.Russian)
                 {
                     sResXFileName = "\\Resources.ru.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("ru");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("ru");
                 }
-                else if (lcid == 1041)
+                else if (lcid == (int)MIDALINLanguages.Japanese)
                 {
                     sResXFileName = "\\Resources.ja.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("ja");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("ja");
                 }
-                else if (lcid == 1043)
+                else if (lcid == (int)MIDALINLanguages.Dutch)
                 {
                     sResXFileName = "\\Resources.nl.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("nl");
@@ -2040,7 +2040,7 @@ namespace MileZa.ModelHelper
 
                 // Non-English languages, and dates more than 7 days old, always use the formatted
                 // date.
-                if (App.languageInteger != 1033 || ((now - lastClearedDateTime).Days > 7)) return lastClearedDateTime.ToMIDALINDate(((MIDALINLanguages)App.languageInteger), true);
+                if (App.languageInteger != (int)MIDALINLanguages.English || ((now - lastClearedDateTime).Days > 7)) return lastClearedDateTime.ToMIDALINDate(((MIDALINLanguages)App.languageInteger), true);
                 // TimeSpan.Days truncates, so 23 hours ago still shows as today.
                 if ((now - lastClearedDateTime).Days == 0) result = Convert.ToString(Constants.Dictionary.LanguageDictionary["TodayLower"]);
                 else if ((now - lastClearedDateTime).Days > 14) result = lastClearedDateTime.ToMIDALINDate(((MIDALINLanguages)App.languageInteger), true);
@@ -2070,7 +2070,7 @@ namespace MileZa.ModelHelper
             try
             {
                 DateTime now = DateTime.Now;
-                if (App.languageInteger != 1033 || ((now - lastUpdatedOn).Days > 7)) return lastUpdatedOn.ToMIDALINDate(((MIDALINLanguages)App.languageInteger), true);
+                if (App.languageInteger != (int)MIDALINLanguages.English || ((now - lastUpdatedOn).Days > 7)) return lastUpdatedOn.ToMIDALINDate(((MIDALINLanguages)App.languageInteger), true);
                 if ((now - lastUpdatedOn).Days == 0) result = Convert.ToString(Constants.Dictionary.LanguageDictionary["TodayLower"]);
                 else if ((now - lastUpdatedOn).Days == 7) result = Convert.ToString(Constants.Dictionary.LanguageDictionary["WeekAgoLower"]);
                 else
@@ -2097,7 +2097,7 @@ namespace MileZa.ModelHelper
             try
             {
                 DateTime now = DateTime.Now;
-                if (App.languageInteger != 1033 || ((now - trackingDateTime).Days > 7)) return trackingDateTime.ToMIDALINDate((MIDALINLanguages)App.languageInteger, false);
+                if (App.languageInteger != (int)MIDALINLanguages.English || ((now - trackingDateTime).Days > 7)) return trackingDateTime.ToMIDALINDate((MIDALINLanguages)App.languageInteger, false);
                 // The time uses a 12-hour clock with AM/PM, for example "Today at 03:05 PM".
                 if ((now - trackingDateTime).Days == 0) result = Convert.ToString(Constants.Dictionary.LanguageDictionary["TodayAtFirstCapital"]) + " " + trackingDateTime.ToString("hh:mm tt");
                 else if ((now - trackingDateTime).Days == 7) result = Convert.ToString(Constants.Dictionary.LanguageDictionary["WeekAgoAtLower"]) + " " + trackingDateTime.ToString("hh:mm tt");
@@ -2126,7 +2126,7 @@ namespace MileZa.ModelHelper
             {
                 // Non-English languages get fixed English text here, while English uses the
                 // dictionary. A count of 0 or 1 takes the singular form.
-                if (App.languageInteger != 1033) return string.Format(daysRemaining + " {0}", (noDaysRemaining > 1 ? "days remaining" : "day remaining"));
+                if (App.languageInteger != (int)MIDALINLanguages.English) return string.Format(daysRemaining + " {0}", (noDaysRemaining > 1 ? "days remaining" : "day remaining"));
 
                 return string.Format(daysRemaining + " {0}", (noDaysRemaining > 1 ? Convert.ToString(Constants.Dictionary.LanguageDictionary["DaysRemainingLower"]) : Convert.ToString(Constants.Dictionary.LanguageDictionary["DayRemainingLower"])));
             }
