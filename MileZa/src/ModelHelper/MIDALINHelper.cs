@@ -31,9 +31,9 @@ namespace MileZa.ModelHelper
     {
         private ConfigKeyHelper configKeyHelper = new ConfigKeyHelper();
         private BrowserFingerprinting bfp = new BrowserFingerprinting();
-        private MIDALINEntriesHelper hepler = new MIDALINEntriesHelper();
+        private MIDALINEntriesHelper entriesHelper = new MIDALINEntriesHelper();
         private System.Windows.Threading.DispatcherTimer dTSettings = new System.Windows.Threading.DispatcherTimer();
-        private static object m = Type.Missing;
+        private static object missing = Type.Missing;
 
         ///<summary>
         /// To findout the windows with window handle.
@@ -592,7 +592,7 @@ namespace MileZa.ModelHelper
                     // 1033 is the fallback when the registry value is missing or does not parse.
                     // TryParse sets the out value to 0 on failure, and 0 then falls to the default
                     // case, which returns "en".
-                    int language = 1033;
+                    int language = (int)MIDALINLanguages.English;
                     int.TryParse(Convert.ToString(key.GetValue("InstallerLanguage")), out language);
                     switch ((MIDALINLanguages)language)
                     {
@@ -636,7 +636,7 @@ namespace MileZa.ModelHelper
                 string result = "en-us";
                 if (key != null)
                 {
-                    int language = 1033;
+                    int language = (int)MIDALINLanguages.English;
                     int.TryParse(Convert.ToString(key.GetValue("InstallerLanguage")), out language);
                     switch ((MIDALINLanguages)language)
                     {
@@ -1464,18 +1464,18 @@ namespace MileZa.ModelHelper
         /// <summary>
         /// To Get the LA data Ellalio path. Alternate solution provided for AVGTS-2598 
         /// </summary>
-        /// <param name="isSucced">out bool. Yes if succeeded</param>
+        /// <param name="isSucceeded">out bool. Yes if succeeded</param>
         
-        public string GetLocalAppDataEllaLioPath(out bool isSucced)
+        public string GetLocalAppDataEllaLioPath(out bool isSucceeded)
         {
-            isSucced = false;
+            isSucceeded = false;
             string LocalAppDataEllaLioPath = string.Empty;
             try
             {
                 // An empty or unset LOCALAPPDATA falls through to the TEMP-based path below.
                 if (!String.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("LOCALAPPDATA")))
                 {
-                    isSucced = true;
+                    isSucceeded = true;
                     LocalAppDataEllaLioPath = Path.Combine(Environment.GetEnvironmentVariable("LOCALAPPDATA"), "CalriVo");
                     return LocalAppDataEllaLioPath;
                 }
@@ -1483,7 +1483,7 @@ namespace MileZa.ModelHelper
                 // This fallback still reports success. It builds the folder beside the parent of
                 // TEMP, on the assumption that TEMP sits directly under the local application data
                 // folder.
-                isSucced = true;
+                isSucceeded = true;
                 LocalAppDataEllaLioPath = Path.Combine(Directory.GetParent(Environment.GetEnvironmentVariable("TEMP")).FullName, "CalriVo");
                 return LocalAppDataEllaLioPath;
 
@@ -1491,7 +1491,7 @@ namespace MileZa.ModelHelper
             catch (Exception ex)
             {
                 Helper.WriteLogEntries(ex, "MIDALINHelper => GetLocalAppDataEllaLioPath");
-                isSucced = false;
+                isSucceeded = false;
                 return LocalAppDataEllaLioPath;
             }
 
@@ -1568,8 +1568,8 @@ namespace MileZa.ModelHelper
                     url = (string)regkey.GetValue(null);
                     regkey.Close();
                 }
-                char[] Seperator = { '"' };
-                string[] parse = url == null ? new string[0] : url.Split(Seperator);
+                char[] separator = { '"' };
+                string[] parse = url == null ? new string[0] : url.Split(separator);
 
                 // An unquoted command gives fewer than two parts, so the default handler is
                 // skipped and the running-browser checks below are tried.
@@ -1674,43 +1674,43 @@ namespace MileZa.ModelHelper
                 // A missing InstallerLanguage throws here, and the catch loads the neutral
                 // Resources.resx in English.
                 int lcid = Convert.ToInt32(key.GetValue("InstallerLanguage").ToString());
-                if (lcid == 1033)
+                if (lcid == (int)MIDALINLanguages.English)
                 {
                     sResXFileName = "\\Resources.en.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("en");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
                 }
-                else if (lcid == 1036)
+                else if (lcid == (int)MIDALINLanguages.French)
                 {
                     sResXFileName = "\\Resources.fr.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("fr");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr");
                 }
-                else if (lcid == 1031)
+                else if (lcid == (int)MIDALINLanguages.German)
                 {
                     sResXFileName = "\\Resources.de.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("de");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("de");
                 }
-                else if (lcid == 2052)
+                else if (lcid == (int)MIDALINLanguages.Chinese)
                 {
                     sResXFileName = "\\Resources.zh.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("zh");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("zh");
                 }
-                else if (lcid == 1049)
+                else if (lcid == (int)MIDALINLanguages.Russian)
                 {
                     sResXFileName = "\\Resources.ru.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("ru");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("ru");
                 }
-                else if (lcid == 1041)
+                else if (lcid == (int)MIDALINLanguages.Japanese)
                 {
                     sResXFileName = "\\Resources.ja.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("ja");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("ja");
                 }
-                else if (lcid == 1043)
+                else if (lcid == (int)MIDALINLanguages.Dutch)
                 {
                     sResXFileName = "\\Resources.nl.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("nl");
@@ -1727,9 +1727,7 @@ namespace MileZa.ModelHelper
 
                 // The resx file is resolved against the current working directory, not the exe
                 // location.
-                ResXResourceSet resxSet = new ResXResourceSet(Directory.GetCurrentDirectory() + sResXFileName);
-
-                return resxSet;
+                return new ResXResourceSet(Directory.GetCurrentDirectory() + sResXFileName);
             }
             catch (Exception ex)
             {
@@ -1754,7 +1752,7 @@ namespace MileZa.ModelHelper
             try
             {
                 // A missing or unreadable file gives an empty array, not null.
-                fileContent = File.ReadAllLines(filePath).ToArray();
+                fileContent = File.ReadAllLines(filePath);
             }
             catch (Exception ex)
             {
@@ -1837,7 +1835,7 @@ namespace MileZa.ModelHelper
         /// To Verify that the Certificate provided url is valid or not
         ///</summary>
         ///<returns>true or false</returns>
-        public bool IsUpdatesUrlHasCertificateValid()
+        public bool IsUpdatesUrlCertificateValid()
         {
             try
             {
@@ -2042,7 +2040,7 @@ namespace MileZa.ModelHelper
 
                 // Non-English languages, and dates more than 7 days old, always use the formatted
                 // date.
-                if (App.languageInteger != 1033 || ((now - lastClearedDateTime).Days > 7)) return lastClearedDateTime.ToMIDALINDate(((MIDALINLanguages)App.languageInteger), true);
+                if (App.languageInteger != (int)MIDALINLanguages.English || ((now - lastClearedDateTime).Days > 7)) return lastClearedDateTime.ToMIDALINDate(((MIDALINLanguages)App.languageInteger), true);
                 // TimeSpan.Days truncates, so 23 hours ago still shows as today.
                 if ((now - lastClearedDateTime).Days == 0) result = Convert.ToString(Constants.Dictionary.LanguageDictionary["TodayLower"]);
                 else if ((now - lastClearedDateTime).Days > 14) result = lastClearedDateTime.ToMIDALINDate(((MIDALINLanguages)App.languageInteger), true);
@@ -2072,7 +2070,7 @@ namespace MileZa.ModelHelper
             try
             {
                 DateTime now = DateTime.Now;
-                if (App.languageInteger != 1033 || ((now - lastUpdatedOn).Days > 7)) return lastUpdatedOn.ToMIDALINDate(((MIDALINLanguages)App.languageInteger), true);
+                if (App.languageInteger != (int)MIDALINLanguages.English || ((now - lastUpdatedOn).Days > 7)) return lastUpdatedOn.ToMIDALINDate(((MIDALINLanguages)App.languageInteger), true);
                 if ((now - lastUpdatedOn).Days == 0) result = Convert.ToString(Constants.Dictionary.LanguageDictionary["TodayLower"]);
                 else if ((now - lastUpdatedOn).Days == 7) result = Convert.ToString(Constants.Dictionary.LanguageDictionary["WeekAgoLower"]);
                 else
@@ -2099,7 +2097,7 @@ namespace MileZa.ModelHelper
             try
             {
                 DateTime now = DateTime.Now;
-                if (App.languageInteger != 1033 || ((now - trackingDateTime).Days > 7)) return trackingDateTime.ToMIDALINDate((MIDALINLanguages)App.languageInteger, false);
+                if (App.languageInteger != (int)MIDALINLanguages.English || ((now - trackingDateTime).Days > 7)) return trackingDateTime.ToMIDALINDate((MIDALINLanguages)App.languageInteger, false);
                 // The time uses a 12-hour clock with AM/PM, for example "Today at 03:05 PM".
                 if ((now - trackingDateTime).Days == 0) result = Convert.ToString(Constants.Dictionary.LanguageDictionary["TodayAtFirstCapital"]) + " " + trackingDateTime.ToString("hh:mm tt");
                 else if ((now - trackingDateTime).Days == 7) result = Convert.ToString(Constants.Dictionary.LanguageDictionary["WeekAgoAtLower"]) + " " + trackingDateTime.ToString("hh:mm tt");
@@ -2128,7 +2126,7 @@ namespace MileZa.ModelHelper
             {
                 // Non-English languages get fixed English text here, while English uses the
                 // dictionary. A count of 0 or 1 takes the singular form.
-                if (App.languageInteger != 1033) return string.Format(daysRemaining + " {0}", (noDaysRemaining > 1 ? "days remaining" : "day remaining"));
+                if (App.languageInteger != (int)MIDALINLanguages.English) return string.Format(daysRemaining + " {0}", (noDaysRemaining > 1 ? "days remaining" : "day remaining"));
 
                 return string.Format(daysRemaining + " {0}", (noDaysRemaining > 1 ? Convert.ToString(Constants.Dictionary.LanguageDictionary["DaysRemainingLower"]) : Convert.ToString(Constants.Dictionary.LanguageDictionary["DayRemainingLower"])));
             }
@@ -2560,8 +2558,7 @@ namespace MileZa.ModelHelper
                 CultureInfo cultureInfo = CultureInfo.CurrentCulture;
                 // Week numbers follow the current culture's week rule and first day of the week.
                 // These can differ between machines.
-                int weekNumber = cultureInfo.Calendar.GetWeekOfYear(date, cultureInfo.DateTimeFormat.CalendarWeekRule, cultureInfo.DateTimeFormat.FirstDayOfWeek);
-                return weekNumber;
+                return cultureInfo.Calendar.GetWeekOfYear(date, cultureInfo.DateTimeFormat.CalendarWeekRule, cultureInfo.DateTimeFormat.FirstDayOfWeek);
             }
             catch (Exception ex)
             {
@@ -2901,8 +2898,7 @@ namespace MileZa.ModelHelper
                     command.Parameters.AddRange(parameters.ToArray());
 
                     connection.Open();
-                    int cookieCount = Convert.ToInt32(command.ExecuteScalar());
-                    return cookieCount;
+                    return Convert.ToInt32(command.ExecuteScalar());
                 }
             }
             catch (Exception ex)
@@ -2913,11 +2909,11 @@ namespace MileZa.ModelHelper
         }
 
         /// <summary>
-        /// Get the File count without Whitelst.
+        /// Get the File count without Whitelist.
         /// </summary>
         /// <param name="folderPath">Folder path</param>
         /// <returns>file count as int</returns>
-        private int GetFileCountWithoutWhitelst(string folderPath)
+        private int GetFileCountWithoutWhitelist(string folderPath)
         {
             int count = 0;
             bool isCookieNotPresent = true;
@@ -2952,7 +2948,7 @@ namespace MileZa.ModelHelper
             }
             catch (Exception ex)
             {
-                if (Constants.AppSettingsConfig.debugLogging) Helper.WriteLogEntries(ex, "MIDALINHelper => GetFileCountWithoutWhitelst");
+                if (Constants.AppSettingsConfig.debugLogging) Helper.WriteLogEntries(ex, "MIDALINHelper => GetFileCountWithoutWhitelist");
             }
             return count;
         }
@@ -3042,14 +3038,13 @@ namespace MileZa.ModelHelper
         /// <param name="folderPath">Folder path</param>
         /// <returns>File count as int</returns>
         [Obsolete]
-        private int GetEdgeFileCountWithoutWhitelst(string folderPath)
+        private int GetEdgeFileCountWithoutWhitelist(string folderPath)
         {
             try
             {
                 int count = 0;
                 bool isCookieNotPresent = true;
-                var cookieWhitelists = new List<string>();
-                cookieWhitelists = ReadCookieWhiteListEntry();
+                var cookieWhitelists = ReadCookieWhiteListEntry();
 
                 foreach (var file in Directory.GetFiles(folderPath, "*", SearchOption.AllDirectories))
                 {
@@ -3080,7 +3075,7 @@ namespace MileZa.ModelHelper
             }
             catch (Exception ex)
             {
-                if (Constants.AppSettingsConfig.debugLogging) Helper.WriteLogEntries(ex, "MIDALINHelper => GetEdgeFileCountWithoutWhitelst");
+                if (Constants.AppSettingsConfig.debugLogging) Helper.WriteLogEntries(ex, "MIDALINHelper => GetEdgeFileCountWithoutWhitelist");
                 return 0;
             }
         }
@@ -3308,8 +3303,8 @@ namespace MileZa.ModelHelper
                     list = File.ReadAllLines(cookieWhiteListFilepath).ToList();
                     if (File.Exists(defaultCookieWhiteListFilepath))
                     {
-                        var defatultList = File.ReadAllLines(defaultCookieWhiteListFilepath).ToList();
-                        list = list.Union(defatultList).ToList();
+                        var defaultList = File.ReadAllLines(defaultCookieWhiteListFilepath).ToList();
+                        list = list.Union(defaultList).ToList();
                     }
                 }
 
@@ -3632,10 +3627,10 @@ namespace MileZa.ModelHelper
                         builder.Append("\",\"releaseNotesURI\":null,\"softDisabled\":false,\"foreignInstall\":false,\"hasBinaryComponents\":false,\"strictCompatibility\":false,\"locales\":[],");
 
                         builder.Append("\"targetApplications\":[{\"id\":\"{ec8030f7-c20a-464f-9b0e-13a3a9e97384}\",\"minVersion\":\"26.0\",\"maxVersion\":\"30.0\"}],\"targetPlatforms\":[],\"multiprocessCompatible\":false}");
-                        string extention = builder.ToString();
+                        string extension = builder.ToString();
                         // A comma is always added before the new entry. An empty array would then
                         // start with a comma.
-                        string content = json + "," + extention + json1;
+                        string content = json + "," + extension + json1;
                         File.WriteAllText(extensionsJson, content);
 
                         // Firefox is stopped so that it reloads extensions.json when restarted
@@ -3881,7 +3876,7 @@ namespace MileZa.ModelHelper
             {
                 object target = url;
                 // Type.Missing fills the optional Navigate2 arguments.
-                ie.Navigate2(ref target, ref m, ref m, ref m, ref m);
+                ie.Navigate2(ref target, ref missing, ref missing, ref missing, ref missing);
                 ie.Visible = true;
             }
             catch (Exception ex)
@@ -3903,7 +3898,7 @@ namespace MileZa.ModelHelper
             {
                 object target = url;
                 object navOpenInNewTab = BrowserNavConstants.navOpenInNewTab;
-                ie.Navigate2(ref target, ref navOpenInNewTab, ref m, ref m, ref m);
+                ie.Navigate2(ref target, ref navOpenInNewTab, ref missing, ref missing, ref missing);
                 ie.Visible = true;
             }
             catch (Exception ex)
@@ -3961,7 +3956,7 @@ namespace MileZa.ModelHelper
         /// Cleanup is performed at Application startup. CalriVo maintains 100 MIDALINList entries and 100 Fingerprint entries for last seven days. 
         ///</summary>
 
-        public void ClearOldEllaLioEntires()
+        public void ClearOldEllaLioEntries()
         {
             try
             {
@@ -3969,7 +3964,7 @@ namespace MileZa.ModelHelper
                 // the catch below.
                 Task.Factory.StartNew(() =>
                 {
-                    var AllActivityDetailsList = hepler.GetAllActivityDetailsList();
+                    var AllActivityDetailsList = entriesHelper.GetAllActivityDetailsList();
                     var filteredMIDALINList = AllActivityDetailsList?.Where(x => !string.IsNullOrWhiteSpace(x.SourceUrl));
                     if (filteredMIDALINList?.Any() == true)
                     {
@@ -3991,7 +3986,7 @@ namespace MileZa.ModelHelper
 
                         if (lastrecord != null)
                         {
-                            hepler.DeleteTrackOffEntries(lastrecord.Id);
+                            entriesHelper.DeleteTrackOffEntries(lastrecord.Id);
                         }
                     }
 
@@ -4014,7 +4009,7 @@ namespace MileZa.ModelHelper
 
                         if (lastrecord != null)
                         {
-                            hepler.DeleteFingerPrintEntries(lastrecord.Id);
+                            entriesHelper.DeleteFingerPrintEntries(lastrecord.Id);
                         }
                     }
                 });
@@ -4022,7 +4017,7 @@ namespace MileZa.ModelHelper
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINHelper => ClearOldEllaLioEntires");
+                Helper.WriteLogEntries(ex, "MIDALINHelper => ClearOldEllaLioEntries");
             }
         }
 
@@ -4067,7 +4062,6 @@ namespace MileZa.ModelHelper
         {
             try
             {
-                ConfigKeyHelper configKeyHelper = new ConfigKeyHelper();
                 List<ObfuscationRequest> obfuscationRequests = new List<ObfuscationRequest>();
                 bool result = false;
                 BrowserStatus browserStatus = GetFingerprintStatusforBrowsers();
