@@ -362,7 +362,7 @@ namespace MileZa
                         { Constants.ConfigKey.TrackingAttemptInterval, "" },
                     };
 
-                configKeyHelper.GetAppConfingItemValues(ref appConfigItems);
+                configKeyHelper.GetAppConfigItemValues(ref appConfigItems);
 
                 // An empty or non-numeric stored ID makes Convert.ToInt32 throw. The tick is then
                 // only logged and no notification is shown.

@@ -163,10 +163,10 @@ namespace MileZa
         {
             try
             {
-                // Every key is seeded so GetAppConfingItemValues can fill it by ref. The indexers
+                // Every key is seeded so GetAppConfigItemValues can fill it by ref. The indexers
                 // below rely on each key being present.
                 Dictionary<string, string> dict = new Dictionary<string, string>(); dict.Add(ConfigKey.GlobalFGChangesNetFilter, ""); dict.Add(ConfigKey.MinimizedAtStart, ""); dict.Add(ConfigKey.IsFingerprintNotify, ""); dict.Add(ConfigKey.IsTrackingNotify, ""); dict.Add(ConfigKey.StartMIDALINAtBoot, "");
-                configKeyHelper.GetAppConfingItemValues(ref dict);
+                configKeyHelper.GetAppConfigItemValues(ref dict);
                 // This comparison turns null or any text other than "true" into false. The
                 // Convert.ToBoolean calls below throw on text that is not "true"/"false", which
                 // skips every assignment after the failing one.

@@ -624,7 +624,7 @@ namespace MileZa
                             // The key is opened writable. When it does not exist, the write is
                             // skipped.
                             if (aRedirect != null) aRedirect.SetValue("p_atlt", 0);
-                            // Each key is seeded with an empty string so GetAppConfingItemValues
+                            // Each key is seeded with an empty string so GetAppConfigItemValues
                             // fills exactly this set of entries.
                             Dictionary<string, string> dicConfiProp = new Dictionary<string, string>();
                             dicConfiProp.Add(Constants.ConfigKey.ActivationKey, "");
@@ -634,7 +634,7 @@ namespace MileZa
                             dicConfiProp.Add(Constants.ConfigKey.EnableDigitalFingerprintObfuscation, "");
                             dicConfiProp.Add(Constants.ConfigKey.NotifyAboutSoftwareUpdates, "");
                             dicConfiProp.Add(Constants.ConfigKey.LastTrackingCheck, "");
-                            configKeyHelper.GetAppConfingItemValues(ref dicConfiProp);
+                            configKeyHelper.GetAppConfigItemValues(ref dicConfiProp);
 
                             HasSeenHowTo = Convert.ToBoolean(dicConfiProp[Constants.ConfigKey.HasSeenHowTo]);
                             ActivationCode = dicConfiProp[Constants.ConfigKey.ActivationKey];

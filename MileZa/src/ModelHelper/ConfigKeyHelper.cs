@@ -47,7 +47,7 @@ namespace MileZa.ModelHelper
         /// <summary>
         /// Fills the value of each key given; keys not stored keep the value they came with.
         /// </summary>
-        public void GetAppConfingItemValues(ref Dictionary<string, string> items)
+        public void GetAppConfigItemValues(ref Dictionary<string, string> items)
         {
             try
             {
@@ -63,7 +63,7 @@ namespace MileZa.ModelHelper
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "ConfigKeyHelper => GetAppConfingItemValues");
+                Helper.WriteLogEntries(ex, "ConfigKeyHelper => GetAppConfigItemValues");
             }
         }
 

@@ -2288,7 +2288,7 @@ namespace MileZa.ModelHelper
                 // The dictionary is filled in place. A value that stays empty becomes 0 through
                 // Convert.ToInt32, while text that is not a number throws and returns an
                 // all-default model.
-                configKeyHelper.GetAppConfingItemValues(ref appValues);
+                configKeyHelper.GetAppConfigItemValues(ref appValues);
 
                 return new TrackingAttempt
                 {
@@ -2320,7 +2320,7 @@ namespace MileZa.ModelHelper
                 Dictionary<string, string> appValues = new Dictionary<string, string>();
                 appValues.Add(Constants.ConfigKey.TotalCookiesCleared, "");
                 appValues.Add(Constants.ConfigKey.CookiesLastCleared, "");
-                configKeyHelper.GetAppConfingItemValues(ref appValues);
+                configKeyHelper.GetAppConfigItemValues(ref appValues);
 
                 int.TryParse(appValues[Constants.ConfigKey.TotalCookiesCleared], out totalCookiesCleared);
 
@@ -2398,7 +2398,7 @@ namespace MileZa.ModelHelper
                 appValues.Add(Constants.ConfigKey.CookieClearIntervalFF, "");
                 appValues.Add(Constants.ConfigKey.CookieClearIntervalIE, "");
                 appValues.Add(Constants.ConfigKey.CookieClearIntervalEdge, "");
-                configKeyHelper.GetAppConfingItemValues(ref appValues);
+                configKeyHelper.GetAppConfigItemValues(ref appValues);
 
                 // If any browser is installed, add 80 points.
                 if ((browserStatus.Chrome || browserStatus.Firefox || browserStatus.Opera || browserStatus.IE) || browserStatus.Edge)
@@ -3178,7 +3178,7 @@ namespace MileZa.ModelHelper
                 appValues.Add(Constants.ConfigKey.CookieClearIntervalOpera, "");
                 appValues.Add(Constants.ConfigKey.CookieClearIntervalIE, "");
                 appValues.Add(Constants.ConfigKey.CookieClearIntervalEdge, "");
-                configKeyHelper.GetAppConfingItemValues(ref appValues);
+                configKeyHelper.GetAppConfigItemValues(ref appValues);
 
                 // An empty or non-numeric interval throws. Intervals parsed before it keep their
                 // values, and the rest stay at their defaults.
@@ -3344,7 +3344,7 @@ namespace MileZa.ModelHelper
                     {Constants.ConfigKey.GlobalFGChangesEDGE, ""}
                 };
 
-                configKeyHelper.GetAppConfingItemValues(ref appValues);
+                configKeyHelper.GetAppConfigItemValues(ref appValues);
 
                 browserobfuscationStatus = new BrowserStatus
                 {
@@ -4044,7 +4044,7 @@ namespace MileZa.ModelHelper
                 };
                 // This uses the field helper rather than a fresh one. A flag that is empty or
                 // invalid throws, and later flags stay false.
-                configKeyHelper.GetAppConfingItemValues(ref appValues);
+                configKeyHelper.GetAppConfigItemValues(ref appValues);
 
                 browserStatus.IE = Convert.ToBoolean(appValues[Constants.ConfigKey.GlobalFGChangesIE]);
                 browserStatus.Firefox = Convert.ToBoolean(appValues[Constants.ConfigKey.GlobalFGChangesFF]);
