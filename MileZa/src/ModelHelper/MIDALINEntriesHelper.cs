@@ -307,12 +307,12 @@ namespace MileZa.ModelHelper
                 cmd.CommandText = "SELECT count(*) as totalcount FROM TrackOFFEntries where ParentUrl!=''";
                 this.ConnectionOpen();
                 SqlCeDataReader rdr = cmd.ExecuteReader();
-                int _data = 0;
+                int count = 0;
                 if (rdr.Read())
                 {
-                    _data = Convert.ToInt32(rdr["totalcount"]);
+                    count = Convert.ToInt32(rdr["totalcount"]);
                 }
-                return _data;
+                return count;
             }
             catch (Exception ex)
             {

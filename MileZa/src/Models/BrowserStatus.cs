@@ -135,12 +135,12 @@ namespace MileZa.Models
         /// <summary>
         /// No checks are made: any double, including a negative or NaN, is stored as given.
         /// </summary>
-        public AppDimension(double _w, double _h)
+        public AppDimension(double width, double height)
         {
             try
             {
-                Width = _w;
-                Height = _h;
+                Width = width;
+                Height = height;
             }
             catch (Exception ex)
             {
