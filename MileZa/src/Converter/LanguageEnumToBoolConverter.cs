@@ -17,8 +17,7 @@ namespace MileZa.Converter
                 if (value == null || parameter == null) return false;
                 string enumStr = value.ToString();
                 string enumParam = parameter.ToString();
-                bool Val = enumStr.Equals(enumParam, StringComparison.InvariantCultureIgnoreCase);
-                return Val;
+                return enumStr.Equals(enumParam, StringComparison.InvariantCultureIgnoreCase);
             }
             catch (Exception ex)
             {
