@@ -58,7 +58,7 @@ namespace MileZa.CustomControl
 
         public bool IsBlocked { get; set; }
 
-        private MIDALINDashboard MIDALINDashboard;
+        private MIDALINDashboard dashboard;
 
         private int _trackingAttempt;
         public int TrackingAttemptCount
@@ -119,8 +119,8 @@ namespace MileZa.CustomControl
                 this.TrackingAttemptCount = trackingAttemptCount;
                 this.Message1 = message1;
                 this.Message = message2;
-                this.MIDALINDashboard = Application.Current.MainWindow as MIDALINDashboard;
-                if (this.MIDALINDashboard.AvLanguage == 1028)
+                this.dashboard = Application.Current.MainWindow as MIDALINDashboard;
+                if (this.dashboard.AvLanguage == (int)MIDALINLanguages.ChineseTraditional)
                     this.Message2 = message2;
                 else
                     this.Message2 = this.Message;
