@@ -22,8 +22,8 @@ namespace Upd
                 fnCallBackUpd = new UpdateCheck.cbResultProcUpd(this.ResultProcUpd);
                 // GC.KeepAlive only extends lifetime up to this point. The native side can keep
                 // holding the callback because SetBackgroundCheck roots it in a static list.
-                GC.KeepAlive((Delegate)UpdateCheck.fnCallBackUpd);
-                GC.KeepAlive((object)this);
+                GC.KeepAlive(UpdateCheck.fnCallBackUpd);
+                GC.KeepAlive(this);
             }
             catch (Exception ex)
             {
@@ -218,7 +218,7 @@ namespace Upd
         {
             try
             {
-                return this.SetUserID(strUserID, (ushort)0);
+                return this.SetUserID(strUserID, 0);
             }
             catch (Exception ex)
             {
@@ -227,12 +227,12 @@ namespace Upd
             }
         }
 
-        public bool SetUserID(string strUserID, ushort wFlage)
+        public bool SetUserID(string strUserID, ushort wFlag)
         {
             try
             {
                 this.InitResProp();
-                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncSetUserID64((ushort)3, this.m_lKeyIDEx1, strUserID, wFlage) : (int)UpdateCheck.fncSetUserID32((ushort)3, this.m_lKeyIDEx1, strUserID, wFlage);
+                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncSetUserID64((ushort)3, this.m_lKeyIDEx1, strUserID, wFlag) : (int)UpdateCheck.fncSetUserID32((ushort)3, this.m_lKeyIDEx1, strUserID, wFlag);
                 this.m_strErrStr = this.GetErrStr(this.m_nErrCode);
                 if (this.m_nErrCode == 0)
                     return true;
@@ -281,7 +281,7 @@ namespace Upd
                 this.LastResultProcUpd = Event;
                 UpdateCheck.OnResultUpd += Event;
                 // Here the event delegate is rooted by its static field, not by this KeepAlive.
-                GC.KeepAlive((Delegate)UpdateCheck.OnResultUpd);
+                GC.KeepAlive(UpdateCheck.OnResultUpd);
                 this.InitResProp();
                 // The native side receives the static fnCallBackUpd and not Event, and it stays
                 // rooted even when a later instance replaces the field. Results reach
@@ -362,7 +362,7 @@ namespace Upd
                 // This throws NullReferenceException when no handler is subscribed, for example
                 // after SetBackgroundCheck(uint). The catch logs it. The file paths above are
                 // still updated first.
-                UpdateCheck.OnResultUpd((int)sType, (int)nMode, strParameter);
+                UpdateCheck.OnResultUpd(sType, nMode, strParameter);
             }
             catch (Exception ex)
             {
@@ -533,7 +533,7 @@ namespace Upd
         {
             get
             {
-                return (double)this.ReadProfileInteger("Update", "DownloadSize", this.m_strStatusFile);
+                return this.ReadProfileInteger("Update", "DownloadSize", this.m_strStatusFile);
             }
         }
 
@@ -591,7 +591,7 @@ namespace Upd
             int index;
             for (index = 0; index < CStr.Length; ++index)
             {
-                if ((int)CStr[index] == 0)
+                if (CStr[index] == 0)
                     break;
             }
             return asciiEncoding.GetString(CStr, 0, index);
@@ -686,7 +686,7 @@ namespace Upd
                 // Values longer than 255 characters are cut off by the API. An empty value and a
                 // missing key both return "".
                 byte[] lpReturnedString = new byte[256];
-                if ((int)UpdateCheck.fncGetPrivateProfileString(strSectionName, strKeyName, "", lpReturnedString, (uint)lpReturnedString.Length, strFileName) != 0)
+                if (UpdateCheck.fncGetPrivateProfileString(strSectionName, strKeyName, "", lpReturnedString, (uint)lpReturnedString.Length, strFileName) != 0)
                     return this.CStrToStr(lpReturnedString);
                 return "";
             }
