@@ -78,8 +78,7 @@ namespace Upd
         {
             try
             {
-                // 4097 is CMD_FORCE_TO_TERMINATE (4096) | CMD_IMMEDIATELY_BACKGROUND_CHECK (1).
-                return this.OpenUpdateSrv(4097U);
+                return this.OpenUpdateSrv(CMD_FORCE_TO_TERMINATE | CMD_IMMEDIATELY_BACKGROUND_CHECK);
             }
             catch (Exception ex)
             {
@@ -97,9 +96,9 @@ namespace Upd
                 // Unlike OpenUpdateSrv(uint), this overload only opens the service and never
                 // registers a background check. The startup parameter is passed to the native side
                 // before the open call.
-                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncOpenUpdateSrv64((ushort)3, this.m_lKeyID, (ushort)this.m_nProgramID) : (int)UpdateCheck.fncOpenUpdateSrv32((ushort)3, this.m_lKeyID, (ushort)this.m_nProgramID);
+                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncOpenUpdateSrv64(SRV_UPDATER, this.m_lKeyID, (ushort)this.m_nProgramID) : (int)UpdateCheck.fncOpenUpdateSrv32(SRV_UPDATER, this.m_lKeyID, (ushort)this.m_nProgramID);
                 this.m_strErrStr = this.GetErrStr(this.m_nErrCode);
-                if (this.m_nErrCode == 0)
+                if (this.m_nErrCode == RES_SUCCESS)
                     return true;
                 return false;
             }
@@ -116,12 +115,12 @@ namespace Upd
             try
             {
                 this.InitResProp();
-                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncOpenUpdateSrv64((ushort)3, this.m_lKeyID, (ushort)this.m_nProgramID) : (int)UpdateCheck.fncOpenUpdateSrv32((ushort)3, this.m_lKeyID, (ushort)this.m_nProgramID);
+                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncOpenUpdateSrv64(SRV_UPDATER, this.m_lKeyID, (ushort)this.m_nProgramID) : (int)UpdateCheck.fncOpenUpdateSrv32(SRV_UPDATER, this.m_lKeyID, (ushort)this.m_nProgramID);
                 this.m_strErrStr = this.GetErrStr(this.m_nErrCode);
                 // The background check is registered only after the open succeeds.
                 // SetBackgroundCheck resets and overwrites ErrCode/ErrStr, so a failure there
                 // replaces the open result.
-                if (this.m_nErrCode == 0 && this.SetBackgroundCheck(dwCmd))
+                if (this.m_nErrCode == RES_SUCCESS && this.SetBackgroundCheck(dwCmd))
                     return true;
                 return false;
             }
@@ -141,8 +140,7 @@ namespace Upd
         {
             try
             {
-                // 3 is CMD_IMMEDIATELY_BACKGROUND_CHECK | CMD_CALLBACK_ALL_RESULTS.
-                return this.OpenUpdateSrv(3U, EventProcUpd);
+                return this.OpenUpdateSrv(CMD_IMMEDIATELY_BACKGROUND_CHECK | CMD_CALLBACK_ALL_RESULTS, EventProcUpd);
             }
             catch (Exception ex)
             {
@@ -159,10 +157,10 @@ namespace Upd
             try
             {
                 this.InitResProp();
-                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncOpenUpdateSrv64((ushort)3, this.m_lKeyID, (ushort)this.m_nProgramID) : (int)UpdateCheck.fncOpenUpdateSrv32((ushort)3, this.m_lKeyID, (ushort)this.m_nProgramID);
+                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncOpenUpdateSrv64(SRV_UPDATER, this.m_lKeyID, (ushort)this.m_nProgramID) : (int)UpdateCheck.fncOpenUpdateSrv32(SRV_UPDATER, this.m_lKeyID, (ushort)this.m_nProgramID);
                 this.m_strErrStr = this.GetErrStr(this.m_nErrCode);
                 returnStatus.ErrorMessage = this.m_strErrStr;
-                if (this.m_nErrCode == 0)
+                if (this.m_nErrCode == RES_SUCCESS)
                 {
                     if (this.SetBackgroundCheck(dwCmd, EventProc))
                         returnStatus.ErrorStatus = true;
@@ -185,7 +183,7 @@ namespace Upd
             try
             {
                 this.InitResProp();
-                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncCloseUpdateSrv64((ushort)3) : (int)UpdateCheck.fncCloseUpdateSrv32((ushort)3);
+                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncCloseUpdateSrv64(SRV_UPDATER) : (int)UpdateCheck.fncCloseUpdateSrv32(SRV_UPDATER);
                 this.m_strErrStr = this.GetErrStr(this.m_nErrCode);
             }
             catch (Exception ex)
@@ -200,9 +198,9 @@ namespace Upd
             try
             {
                 this.InitResProp();
-                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncSetAction64((ushort)3, this.m_lKeyIDEx1, dwAction) : (int)UpdateCheck.fncSetAction32((ushort)3, this.m_lKeyIDEx1, dwAction);
+                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncSetAction64(SRV_UPDATER, this.m_lKeyIDEx1, dwAction) : (int)UpdateCheck.fncSetAction32(SRV_UPDATER, this.m_lKeyIDEx1, dwAction);
                 this.m_strErrStr = this.GetErrStr(this.m_nErrCode);
-                if (this.m_nErrCode == 0)
+                if (this.m_nErrCode == RES_SUCCESS)
                     return true;
                 return false;
             }
@@ -232,9 +230,9 @@ namespace Upd
             try
             {
                 this.InitResProp();
-                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncSetUserID64((ushort)3, this.m_lKeyIDEx1, strUserID, wFlag) : (int)UpdateCheck.fncSetUserID32((ushort)3, this.m_lKeyIDEx1, strUserID, wFlag);
+                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncSetUserID64(SRV_UPDATER, this.m_lKeyIDEx1, strUserID, wFlag) : (int)UpdateCheck.fncSetUserID32(SRV_UPDATER, this.m_lKeyIDEx1, strUserID, wFlag);
                 this.m_strErrStr = this.GetErrStr(this.m_nErrCode);
-                if (this.m_nErrCode == 0)
+                if (this.m_nErrCode == RES_SUCCESS)
                     return true;
                 return false;
             }
@@ -255,9 +253,9 @@ namespace Upd
                 // A null callback means results are not delivered through ResultProcUpd, so
                 // m_strStatusFile and m_strSettingsFile stay empty unless an earlier callback set
                 // them.
-                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncSetBackgroundCheck64((ushort)3, this.m_lKeyIDEx1, (ushort)0, (ushort)0, (ushort)0, -5, (ushort)dwCmd, (UpdateCheck.cbResultProcUpd)null) : (int)UpdateCheck.fncSetBackgroundCheck32((ushort)3, this.m_lKeyIDEx1, (ushort)0, (ushort)0, (ushort)0, -5, (ushort)dwCmd, (UpdateCheck.cbResultProcUpd)null);
+                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncSetBackgroundCheck64(SRV_UPDATER, this.m_lKeyIDEx1, (ushort)0, (ushort)0, (ushort)0, -5, (ushort)dwCmd, (UpdateCheck.cbResultProcUpd)null) : (int)UpdateCheck.fncSetBackgroundCheck32(SRV_UPDATER, this.m_lKeyIDEx1, (ushort)0, (ushort)0, (ushort)0, -5, (ushort)dwCmd, (UpdateCheck.cbResultProcUpd)null);
                 this.m_strErrStr = this.GetErrStr(this.m_nErrCode);
-                if (this.m_nErrCode == 0)
+                if (this.m_nErrCode == RES_SUCCESS)
                     return true;
                 return false;
             }
@@ -288,9 +286,9 @@ namespace Upd
                 // Event through ResultProcUpd, which raises OnResultUpd.
                 if (!UpdateCheck.fnHandedCallBacksUpd.Contains(UpdateCheck.fnCallBackUpd))
                     UpdateCheck.fnHandedCallBacksUpd.Add(UpdateCheck.fnCallBackUpd);
-                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncSetBackgroundCheck64((ushort)3, this.m_lKeyIDEx1, (ushort)0, (ushort)0, (ushort)0, -5, (ushort)dwCmd, UpdateCheck.fnCallBackUpd) : (int)UpdateCheck.fncSetBackgroundCheck32((ushort)3, this.m_lKeyIDEx1, (ushort)0, (ushort)0, (ushort)0, -5, (ushort)dwCmd, UpdateCheck.fnCallBackUpd);
+                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncSetBackgroundCheck64(SRV_UPDATER, this.m_lKeyIDEx1, (ushort)0, (ushort)0, (ushort)0, -5, (ushort)dwCmd, UpdateCheck.fnCallBackUpd) : (int)UpdateCheck.fncSetBackgroundCheck32(SRV_UPDATER, this.m_lKeyIDEx1, (ushort)0, (ushort)0, (ushort)0, -5, (ushort)dwCmd, UpdateCheck.fnCallBackUpd);
                 this.m_strErrStr = this.GetErrStr(this.m_nErrCode);
-                if (this.m_nErrCode == 0)
+                if (this.m_nErrCode == RES_SUCCESS)
                     return true;
                 return false;
             }
@@ -310,9 +308,9 @@ namespace Upd
         {
             try
             {
-                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncDoString64((ushort)3, this.m_lKeyIDEx1, str, (ushort)dwCmd) : (int)UpdateCheck.fncDoString32((ushort)3, this.m_lKeyIDEx1, str, (ushort)dwCmd);
+                this.m_nErrCode = this.isProcess64() ? (int)UpdateCheck.fncDoString64(SRV_UPDATER, this.m_lKeyIDEx1, str, (ushort)dwCmd) : (int)UpdateCheck.fncDoString32(SRV_UPDATER, this.m_lKeyIDEx1, str, (ushort)dwCmd);
                 this.m_strErrStr = this.GetErrStr(this.m_nErrCode);
-                if (this.m_nErrCode == 0)
+                if (this.m_nErrCode == RES_SUCCESS)
                     return true;
                 return false;
             }
@@ -335,9 +333,9 @@ namespace Upd
             {
                 byte[] ErrStr = new byte[128];
                 if (this.isProcess64())
-                    UpdateCheck.fncGetErrStr64((ushort)3, (ushort)nErrCode, ErrStr);
+                    UpdateCheck.fncGetErrStr64(SRV_UPDATER, (ushort)nErrCode, ErrStr);
                 else
-                    UpdateCheck.fncGetErrStr32((ushort)3, (ushort)nErrCode, ErrStr);
+                    UpdateCheck.fncGetErrStr32(SRV_UPDATER, (ushort)nErrCode, ErrStr);
                 return this.CStrToStr(ErrStr);
             }
             catch (Exception ex)
@@ -354,7 +352,7 @@ namespace Upd
                 // Mode 0 (MODE_INITIALIZE) carries a directory. Status.ini sits in that directory
                 // and Settings.ini in its parent. Example: "C:\U\Data" gives
                 // "C:\U\Data\Status.ini" and "C:\U\Data\..\Settings.ini".
-                if (nMode == (ushort)0)
+                if (nMode == MODE_INITIALIZE)
                 {
                     this.m_strStatusFile = strParameter + "\\Status.ini";
                     this.m_strSettingsFile = strParameter + "\\..\\Settings.ini";
@@ -615,7 +613,7 @@ namespace Upd
         {
             try
             {
-                this.m_nErrCode = 90;
+                this.m_nErrCode = ERR_EXCEPTION;
                 this.m_strErrStr = strMessage;
             }
             catch (Exception ex)
@@ -648,7 +646,7 @@ namespace Upd
         {
             try
             {
-                this.m_nErrCode = 0;
+                this.m_nErrCode = RES_SUCCESS;
                 this.m_strErrStr = "";
             }
             catch (Exception ex)
