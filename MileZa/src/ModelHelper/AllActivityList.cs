@@ -16,11 +16,11 @@ namespace MileZa.ModelHelper
         /// <summary>
         /// Both flags default to false until set.
         /// </summary>
-        public bool Istracking { get; set; }
+        public bool IsTracking { get; set; }
         public bool IsFG { get; set; }
         public string SourceShortUrl { get; set; }
         public string ParentShortUrl { get; set; }
         public string ChildShortUrl { get; set; }
-        public bool IsParentvisible { get; set; }
+        public bool IsParentVisible { get; set; }
     }
 }

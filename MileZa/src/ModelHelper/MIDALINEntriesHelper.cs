@@ -414,15 +414,15 @@ namespace MileZa.ModelHelper
                         data.TrackedDateLong = Convert.ToString(rdr["TrackOFFEntryDateLong"]);
                         data.SourceUrl = Convert.ToString(rdr["ParentUrl"]);
                         data.SourceShortUrl = ShortenThisURL(data.SourceUrl);
-                        data.IsParentvisible = false;
+                        data.IsParentVisible = false;
                         if (String.IsNullOrEmpty(Convert.ToString(rdr["ParentUrl"])) || Convert.ToString(rdr["ParentUrl"]) == "")
                         {
-                            data.Istracking = false;
+                            data.IsTracking = false;
                             data.IsFG = true;
                         }
                         else
                         {
-                            data.Istracking = true;
+                            data.IsTracking = true;
                             data.IsFG = false;
                         }
                     }
@@ -435,9 +435,9 @@ namespace MileZa.ModelHelper
                         data.ChildUrl = Convert.ToString(rdr["ChildUrl"]);
                         data.ChildString = Convert.ToString(Constants.Dictionary.LanguageDictionary["TrackingScript"]);
                         data.ChildShortUrl = ShortenThisURL(data.ChildUrl);
-                        data.IsParentvisible = false;
+                        data.IsParentVisible = false;
                         data.IsFG = false;
-                        data.Istracking = true;
+                        data.IsTracking = true;
 
                     }
                     list.Add(data);
@@ -691,7 +691,7 @@ namespace MileZa.ModelHelper
                         data.SourceUrl = Convert.ToString(rdr["ParentUrl"]);
                         data.Id = Convert.ToInt32(rdr["ID"]);
                         data.SourceShortUrl = ShortenThisURL(data.SourceUrl);
-                        data.IsParentvisible = false;
+                        data.IsParentVisible = false;
                     }
                     else
                     {
@@ -703,7 +703,7 @@ namespace MileZa.ModelHelper
                         data.ChildUrl = Convert.ToString(rdr["ChildUrl"]);
                         data.ChildShortUrl = ShortenThisURL(data.ChildUrl);
                         data.ChildString = Convert.ToString(Constants.Dictionary.LanguageDictionary["TrackingScript"]);
-                        data.IsParentvisible = false;
+                        data.IsParentVisible = false;
                     }
                     list.Add(data);
                 }

@@ -3,7 +3,7 @@ using System;
 namespace MileZa.ModelHelper
 {
     /// <summary>
-    /// No checks: strings stay null and IsParentvisible stays false until set.
+    /// No checks: strings stay null and IsParentVisible stays false until set.
     /// </summary>
     public class MIDALINList
     {
@@ -20,7 +20,7 @@ namespace MileZa.ModelHelper
         public string SourceShortUrl { get; set; }
         public string ParentShortUrl { get; set; }
         public string ChildShortUrl { get; set; }        
-        public bool IsParentvisible { get; set; }
+        public bool IsParentVisible { get; set; }
         public int Id { get; set; }
     }
 }
