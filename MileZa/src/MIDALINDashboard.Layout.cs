@@ -174,7 +174,7 @@ namespace MileZa
                 _isMinimizedAtStart = Convert.ToBoolean(dict[ConfigKey.MinimizedAtStart]);
                 _isFingerprintNotify = Convert.ToBoolean(dict[ConfigKey.IsFingerprintNotify]);
                 _isTrackingNotify = Convert.ToBoolean(dict[ConfigKey.IsTrackingNotify]);
-                _isStartAppAtSysteBoot = Convert.ToBoolean(dict[ConfigKey.StartMIDALINAtBoot]);
+                _isStartAppAtSystemBoot = Convert.ToBoolean(dict[ConfigKey.StartMIDALINAtBoot]);
             }
             catch (Exception exp)
             {
@@ -526,7 +526,7 @@ namespace MileZa
             if (MIDALINVersion != MIDALINVersion.Basic)
                 Task.Factory.StartNew(() =>
                 {
-                    EventListnerForMIDALINActivation();
+                    EventListenerForMIDALINActivation();
                 });
         }
 
@@ -602,7 +602,7 @@ namespace MileZa
         internal ComboBox ComboBoxFilterTime;
         internal ListBox ListBoxTrackingActivityReport;
         internal Hyperlink btnClearFingerprintChanges;
-        internal ListBox ListBoxFingurePrintChangesReport;
+        internal ListBox ListBoxFingerprintChangesReport;
         internal TabItem tabReportsPrivacyScore;
         internal TabItem tabItmSettings;
         internal TextBlock TextBlockSelectLanguage;
@@ -819,13 +819,13 @@ namespace MileZa
             btnClearFingerprintChanges.Click += btnClearFingerprintChanges_Click;
             TextBlock clearFingerprintChangesText = new TextBlock();
             clearFingerprintChangesText.Inlines.Add(btnClearFingerprintChanges);
-            ListBoxFingurePrintChangesReport = new ListBox { DisplayMemberPath = nameof(SDK.Model.ObfuscationDetails.ObfuscationStatus), MaxHeight = 150 };
-            ListBoxFingurePrintChangesReport.SetBinding(ItemsControl.ItemsSourceProperty, nameof(FingurePrintChangesReport));
-            ListBoxFingurePrintChangesReport.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(ListBoxFingurePrintChangesReport_ScrollChanged));
+            ListBoxFingerprintChangesReport = new ListBox { DisplayMemberPath = nameof(SDK.Model.ObfuscationDetails.ObfuscationStatus), MaxHeight = 150 };
+            ListBoxFingerprintChangesReport.SetBinding(ItemsControl.ItemsSourceProperty, nameof(FingerprintChangesReport));
+            ListBoxFingerprintChangesReport.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(ListBoxFingerprintChangesReport_ScrollChanged));
             tabReportsTrackingFingerprint = new TabItem
             {
                 Header = "Tracking and fingerprint",
-                Content = new StackPanel { Children = { TrackingActivityPanel, clearFingerprintChangesText, ListBoxFingurePrintChangesReport } }
+                Content = new StackPanel { Children = { TrackingActivityPanel, clearFingerprintChangesText, ListBoxFingerprintChangesReport } }
             };
             // one card for each part of the score; a click runs PrivacyScoreCardClickCommand with the card's type (OnPrivacyScoreCardClickCommand)
             tabReportsPrivacyScore = new TabItem
@@ -858,7 +858,7 @@ namespace MileZa
             ComboBoxTrackingAttemptFrequency = new ComboBox { ItemsSource = Enum.GetValues(typeof(TrackingAttemptFrequency)) };
             ComboBoxTrackingAttemptFrequency.SetBinding(ComboBox.SelectedItemProperty, nameof(TrackingAttemptInterval));
             chkStartAppBootup = new CheckBox { Content = "Start with Windows" };
-            chkStartAppBootup.SetBinding(CheckBox.IsCheckedProperty, nameof(IsStartAppAtSysteBoot));
+            chkStartAppBootup.SetBinding(CheckBox.IsCheckedProperty, nameof(IsStartAppAtSystemBoot));
             btnInfoStartAppBootup = new Button { Content = "?", ToolTip = "Starts the program when you sign in to Windows." };
             CheckBoxMinimize = new CheckBox { Content = "Start minimized" };
             CheckBoxMinimize.SetBinding(CheckBox.IsCheckedProperty, nameof(IsMinimizedAtStart));

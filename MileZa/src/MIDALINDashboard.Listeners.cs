@@ -39,7 +39,7 @@ namespace MileZa
     /// </summary>
     public partial class MIDALINDashboard : Window, INotifyPropertyChanged
     {
-        #region Event Listener for Open Application from the Shorcut in System Tray
+        #region Event Listener for Open Application from the Shortcut in System Tray
         /// <summary>
         /// This method used to open and handle the events from the second instance of application called when it is open for second time.
         /// </summary>
@@ -114,8 +114,8 @@ namespace MileZa
         }
         #endregion
 
-        #region Event Listenet for MIDALIN Activation
-        private void EventListnerForMIDALINActivation()
+        #region Event Listener for MIDALIN Activation
+        private void EventListenerForMIDALINActivation()
         {
             try
             {
@@ -170,13 +170,13 @@ namespace MileZa
                     if ((MIDALINVersion == EnumHelper.MIDALINVersion.FreeUnlimited) || (MIDALINVersion == EnumHelper.MIDALINVersion.Unlicensed))
                         Task.Factory.StartNew(() =>
                         {
-                            EventListnerForMIDALINActivation();
+                            EventListenerForMIDALINActivation();
                         });
                 }
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => EventListnerForMIDALINActivation");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => EventListenerForMIDALINActivation");
             }
         }
         #endregion
@@ -499,7 +499,7 @@ namespace MileZa
                 }).ContinueWith((Task<TrackingAttempt> prev) =>
                 {
                     objDashboard.TrackingAttemptCount = prev.Result;
-                    UpdateBlockedTrackingAttempDetails(prev.Result);
+                    UpdateBlockedTrackingAttemptDetails(prev.Result);
                     return prev.Result;
                 });
 

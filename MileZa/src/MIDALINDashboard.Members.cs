@@ -74,11 +74,11 @@ namespace MileZa
         private string machineConfig = string.Empty;
         private string CurrentScreenName = string.Empty;
 
-        private ObservableCollection<ObfuscationDetails> _fingurePrintChangesReport;
+        private ObservableCollection<ObfuscationDetails> _fingerprintChangesReport;
         private SchedulerStatus cookieSchedulerStatus;
         private bool enableFingerprintObfuscation, notifySoftwareUpdates;
         private SchedulerOptions ieSchedulerOption, edgeSchedulerOption, chSchedulerOption, operaSchedulerOption, ffSchedulerOption;
-        private bool _isTrackingDetectionEnabled, _isMinimizedAtStart, _isStartAppAtSysteBoot, _isFingerprintNotify, _isTrackingNotify;
+        private bool _isTrackingDetectionEnabled, _isMinimizedAtStart, _isStartAppAtSystemBoot, _isFingerprintNotify, _isTrackingNotify;
         private string _actvationCode, _lastUpdated, lastUpdatedStatus, _currentVersion, _latestVersion, _latestVersionReleaseOn, _validUntil, trialDaysLeft;
 
         private bool _isBrowserEnabled, _isUnProtectedBrowserAvailable, showFingerprintChangedEmptyPanel;
@@ -645,8 +645,8 @@ namespace MileZa
                 if (IsToBlockApplication)
                     return;
 
-                StratTrackingTimer();
-                StratNetFilterTimer();
+                StartTrackingTimer();
+                StartNetFilterTimer();
                 midalinHelper.ClearOldEllaLioEntires();
                 MSIInfoCheck();
 
@@ -850,22 +850,22 @@ namespace MileZa
         /// <summary>
         /// Near the end of the list (80 % scrolled), the next six fingerprint changes are added.
         /// </summary>
-        private void ListBoxFingurePrintChangesReport_ScrollChanged(object sender, ScrollChangedEventArgs e)
+        private void ListBoxFingerprintChangesReport_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
             try
             {
                 e.Handled = true;
-                if (!IsScrolledToLoadMore(e) || FingurePrintChangesReport == null)
+                if (!IsScrolledToLoadMore(e) || FingerprintChangesReport == null)
                     return;
-                foreach (ObfuscationDetails detail in bfp.GetFingerprintChanges(100000).Skip(FingurePrintChangesReport.Count).Take(6).ToList())
+                foreach (ObfuscationDetails detail in bfp.GetFingerprintChanges(100000).Skip(FingerprintChangesReport.Count).Take(6).ToList())
                 {
                     detail.ObfuscationStatus = midalinHelper.GetTrackingDateTimeStatus(detail.ObfuscatedDateTime);
-                    FingurePrintChangesReport.Add(detail);
+                    FingerprintChangesReport.Add(detail);
                 }
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => ListBoxFingurePrintChangesReport_ScrollChanged");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => ListBoxFingerprintChangesReport_ScrollChanged");
             }
         }
 

@@ -297,7 +297,7 @@ namespace MileZa
         /// then the timer takes over. Each call subscribes another Tick handler, so it must run
         /// only once.
         /// </summary>
-        public void StratTrackingTimer()
+        public void StartTrackingTimer()
         {
             try
             {
@@ -311,7 +311,7 @@ namespace MileZa
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => StratTrackingTimer");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => StartTrackingTimer");
             }
         }
 
@@ -414,7 +414,7 @@ namespace MileZa
                     max = 60;
                 }
                 // The upper bound is exclusive, so 30 and 60 give 30 to 59 minutes.
-                randomMinutes = GenearateRandomNbr(min, max);
+                randomMinutes = GenerateRandomNumber(min, max);
 
             }
             catch (Exception ex)
@@ -490,7 +490,7 @@ namespace MileZa
         /// Returns a value in [Min, Max). If Min is greater than Max, Random.Next throws and 1 is
         /// returned.
         /// </summary>
-        public int GenearateRandomNbr(int Min, int Max)
+        public int GenerateRandomNumber(int Min, int Max)
         {
             int randomvalue = 1;
             try
@@ -500,12 +500,12 @@ namespace MileZa
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => GenearateRandomNbr");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => GenerateRandomNumber");
             }
             return randomvalue;
         }
 
-        public void StratNetFilterTimer()
+        public void StartNetFilterTimer()
         {
             try
             {
@@ -517,7 +517,7 @@ namespace MileZa
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => StratNetFilterTimer");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => StartNetFilterTimer");
             }
         }
         private void DTSettingsNFWriteNotify(object sender, EventArgs e)

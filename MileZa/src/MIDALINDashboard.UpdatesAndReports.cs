@@ -388,8 +388,8 @@ namespace MileZa
                             total = 10;
                         else
                             total = prev.Result == null ? 0 : prev.Result.Count;
-                        if (FingurePrintChangesReport?.Count > 0)
-                            FingurePrintChangesReport.Clear();
+                        if (FingerprintChangesReport?.Count > 0)
+                            FingerprintChangesReport.Clear();
                         if (prev.Result?.Count > 0)
                         {
                             DateTime today = DateTime.Now.Date;
@@ -398,11 +398,11 @@ namespace MileZa
                             for (int i = 0; i < total; i++)
                             {
                                 prev.Result[i].ObfuscationStatus = midalinHelper.GetTrackingDateTimeStatus(prev.Result[i].ObfuscatedDateTime);
-                                FingurePrintChangesReport?.Add(prev.Result[i]);
+                                FingerprintChangesReport?.Add(prev.Result[i]);
                             }
                         }
                         // The empty panel is shown only when no entry is listed.
-                        ShowFingerprintChangedEmptyPanel = FingurePrintChangesReport.Count < 1;                    
+                        ShowFingerprintChangedEmptyPanel = FingerprintChangesReport.Count < 1;                    
                     }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
             }
@@ -696,7 +696,7 @@ namespace MileZa
         /// <summary>
         /// A null argument leaves the displayed values unchanged.
         /// </summary>
-        private void UpdateBlockedTrackingAttempDetails(TrackingAttempt TrackingAttemptCount)
+        private void UpdateBlockedTrackingAttemptDetails(TrackingAttempt TrackingAttemptCount)
         {
             try
             {
@@ -712,7 +712,7 @@ namespace MileZa
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => UpdateBlockedTrackingAttempDetails");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => UpdateBlockedTrackingAttemptDetails");
             }
         }
         #endregion

@@ -29,13 +29,13 @@ namespace MileZa
 {
     public partial class MIDALINDashboard : Window, INotifyPropertyChanged
     {
-        public ObservableCollection<ObfuscationDetails> FingurePrintChangesReport
+        public ObservableCollection<ObfuscationDetails> FingerprintChangesReport
         {
-            get { return _fingurePrintChangesReport; }
+            get { return _fingerprintChangesReport; }
             set
             {
-                _fingurePrintChangesReport = value;
-                OnPropertyChanged("FingurePrintChangesReport");
+                _fingerprintChangesReport = value;
+                OnPropertyChanged("FingerprintChangesReport");
             }
         }
 
@@ -341,19 +341,19 @@ namespace MileZa
             }
         }
 
-        public bool IsStartAppAtSysteBoot
+        public bool IsStartAppAtSystemBoot
         {
             get
             {
-                return _isStartAppAtSysteBoot;
+                return _isStartAppAtSystemBoot;
             }
             set
             {
                 // The boot-start action runs before the field changes, on every assignment,
                 // including a repeat of the current value.
                 ExecuteAppStartAtSystemBootSettingFunctionality(value);
-                _isStartAppAtSysteBoot = value;
-                OnPropertyChanged("IsStartAppAtSysteBoot");
+                _isStartAppAtSystemBoot = value;
+                OnPropertyChanged("IsStartAppAtSystemBoot");
             }
         }
 
@@ -583,7 +583,7 @@ namespace MileZa
                         notifyIcon.TrayMouseDoubleClick += (s, e) => { ShowInTaskbar = true; Show(); WindowState = WindowState.Normal; };
 
                         TrackingActivityReport = new ObservableCollection<TrackingDetails>();
-                        FingurePrintChangesReport = new ObservableCollection<ObfuscationDetails>();
+                        FingerprintChangesReport = new ObservableCollection<ObfuscationDetails>();
 
                         // Columns are added before EnsureDBEntries so anything it writes finds the
                         // schema in place.
@@ -671,7 +671,7 @@ namespace MileZa
                                 .ContinueWith(prev =>
                                     {
                                         if (MIDALINVersion != EnumHelper.MIDALINVersion.Basic)
-                                            Task.Factory.StartNew(() => { EventListnerForMIDALINActivation(); });
+                                            Task.Factory.StartNew(() => { EventListenerForMIDALINActivation(); });
                                     });
                             }
 
