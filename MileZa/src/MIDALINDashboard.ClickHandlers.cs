@@ -614,11 +614,11 @@ namespace MileZa
                 // use that same field.
                 bfp = new BrowserFingerprinting();
                 int loadPerSet = 6;
-                ScrollViewer scrollviwer = e.OriginalSource as ScrollViewer;
+                ScrollViewer scrollViewer = e.OriginalSource as ScrollViewer;
                 List<SDK.Model.TrackingDetails> trackingActivityList = this.bfp.GetPotentialTrackingAttempts(100000);
                 // ScrollViewer offsets are doubles, so when nothing can scroll both values are
                 // zero and 0/0 gives NaN, which fails the 80 test and adds no rows.
-                double Percent = (scrollviwer.VerticalOffset / scrollviwer.ScrollableHeight) * 100;
+                double Percent = (scrollViewer.VerticalOffset / scrollViewer.ScrollableHeight) * 100;
                 if (Percent >= 80)
                 {
                     // With the null-conditional operators, a null list or a null result makes this

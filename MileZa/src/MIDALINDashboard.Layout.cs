@@ -133,7 +133,7 @@ namespace MileZa
             {
                 // This is true only when every browser schedule is Never. p_atacc is then written
                 // as 0, otherwise as 1.
-                bool isTrue = chSchedulerOption == SchedulerOptions.Never
+                bool allNever = chSchedulerOption == SchedulerOptions.Never
                        && ffSchedulerOption == SchedulerOptions.Never
                        && edgeSchedulerOption == SchedulerOptions.Never
                        && ieSchedulerOption == SchedulerOptions.Never
@@ -143,7 +143,7 @@ namespace MileZa
 
                 if (uninstallMIDALINTimeVersionKey != null)
                 {
-                    uninstallMIDALINTimeVersionKey.SetValue("p_atacc", isTrue ? 0 : 1);
+                    uninstallMIDALINTimeVersionKey.SetValue("p_atacc", allNever ? 0 : 1);
                     uninstallMIDALINTimeVersionKey.Close();
                 }
             }
@@ -185,8 +185,8 @@ namespace MileZa
         /// <summary>
         /// This method is to add registry entries to start MIDALIN AntiTrack application at system boot.
         /// </summary>
-        /// <param name="isTrue">true:enable ,false:disable</param>
-        private void ExecuteAppStartAtSystemBootSettingFunctionality(bool isTrue)
+        /// <param name="enable">true:enable ,false:disable</param>
+        private void ExecuteAppStartAtSystemBootSettingFunctionality(bool enable)
         {
             try
             {
@@ -196,7 +196,7 @@ namespace MileZa
                 {
                     // The setting is saved before the boot entry is written, so it changes even
                     // when the registry or schtasks step fails.
-                    configKeyHelper.Update(ConfigKey.StartMIDALINAtBoot, isTrue.ToString());
+                    configKeyHelper.Update(ConfigKey.StartMIDALINAtBoot, enable.ToString());
                     //for Windows XP the logic is saving application path with registry Run/calrivo
                     //for above window security check was blocking any registry entry so used a different approach using schtask with xml
                     if (machineConfig.IndexOf("Windows XP", StringComparison.InvariantCultureIgnoreCase) > -1 || machineConfig.IndexOf("Vista", StringComparison.InvariantCultureIgnoreCase) > -1)
@@ -211,7 +211,7 @@ namespace MileZa
                         }
 
                         Dictionary<string, string> dict = new Dictionary<string, string> {
-                        { "CalriVo",isTrue? "\"" + Directory.GetCurrentDirectory()+"\\CalriVoStart.lnk\"":" " }
+                        { "CalriVo",enable? "\"" + Directory.GetCurrentDirectory()+"\\CalriVoStart.lnk\"":" " }
                     };
                         midalinRegistryHelper.WriteRegistryKey(ref dict, regApp);
                     }
@@ -221,13 +221,13 @@ namespace MileZa
                         // path kills the process; /C lets cmd exit, so WaitForExit on the disable
                         // path returns. /f overwrites an existing task on create and skips the
                         // confirmation prompt on delete.
-                        string command = isTrue ? "/K schtasks /create /xml \"" + Directory.GetCurrentDirectory() + "\\CalriVoStart.xml\" /TN \\Microsoft\\Windows\\CalriVo\\CalriVoStart /f"
+                        string command = enable ? "/K schtasks /create /xml \"" + Directory.GetCurrentDirectory() + "\\CalriVoStart.xml\" /TN \\Microsoft\\Windows\\CalriVo\\CalriVoStart /f"
                                             : "/C schtasks /delete /TN \\Microsoft\\Windows\\CalriVo\\CalriVoStart /f";
                         var process = new Process();
                         //for disabling we need to wait or else it wont disable ,but for enabling we need to kill the process
                         process.StartInfo = new ProcessStartInfo() { WindowStyle = ProcessWindowStyle.Hidden, FileName = "cmd.exe", Verb = "runas", Arguments = command };
                         process.Start();
-                        if (!isTrue)
+                        if (!enable)
                         {
                             process.WaitForExit();
                             process.Close();
@@ -366,11 +366,11 @@ namespace MileZa
                     // restart happens. IsApplicationLaunch is cleared after the first change.
                     if (!IsApplicationLaunch && MileZa.ModelHelper.Constants.Dictionary.LanguageDictionary != null)
                     {
-                        MIDALIN_AlertPopup Panel = new MIDALIN_AlertPopup(this, Convert.ToString(MileZa.ModelHelper.Constants.Dictionary.LanguageDictionary["ChangeApplicationLanguage"]), Convert.ToString(MileZa.ModelHelper.Constants.Dictionary.LanguageDictionary["AreSureToChangeApplicationLanguage"]))
+                        MIDALIN_AlertPopup confirmPopup = new MIDALIN_AlertPopup(this, Convert.ToString(MileZa.ModelHelper.Constants.Dictionary.LanguageDictionary["ChangeApplicationLanguage"]), Convert.ToString(MileZa.ModelHelper.Constants.Dictionary.LanguageDictionary["AreSureToChangeApplicationLanguage"]))
                         {
                             Owner = this
                         };
-                        OKSelected = Panel.ShowDialog();
+                        OKSelected = confirmPopup.ShowDialog();
                     }
                     // ShowDialog returns null or false when the popup is dismissed; both are
                     // treated as a refusal.

@@ -55,8 +55,8 @@ namespace MileZa
 
                 // Blocks this background thread with no timeout until the event is set. With a
                 // single handle the only possible index is 0.
-                var isSignal = WaitHandle.WaitAny(wh);
-                if (isSignal == 0)
+                var signaledIndex = WaitHandle.WaitAny(wh);
+                if (signaledIndex == 0)
                 {
                     // When the window started minimized, the first signal only sets the flag below
                     // and sends no screen view. Every signal after that sends one.
@@ -122,9 +122,9 @@ namespace MileZa
                 EventWaitHandle wt = new EventWaitHandle(false, EventResetMode.AutoReset, "MIDALIN-GLOBAL_ActivationKeyUpdated");
                 WaitHandle[] wh = { wt };
 
-                var isSignal = WaitHandle.WaitAny(wh);
+                var signaledIndex = WaitHandle.WaitAny(wh);
 
-                if (isSignal == 0)
+                if (signaledIndex == 0)
                 {
                     EnumHelper.MIDALINVersion midalinOldVersion = MIDALINVersion;
                     MIDALINVersion = midalinHelper.ProcessActivationKeyFromRegistry(Kc, Aa, MIDALINVersion, GetGACDParameters(), this);
@@ -248,7 +248,7 @@ namespace MileZa
             try
             {
                 bool responseobf = false;
-                string CureentBrowser = string.Empty;
+                string currentBrowser = string.Empty;
                 // Masking runs on a pool thread. Only Chrome, Firefox and Opera are handled; any
                 // other key leaves the result false.
                 Task.Factory.StartNew(() =>
@@ -257,16 +257,16 @@ namespace MileZa
                     switch (browser.Key)
                     {
                         case AllowedBrowsers.GoogleChrome:
-                            CureentBrowser = ConfigKey.GlobalFGChangesCH;
+                            currentBrowser = ConfigKey.GlobalFGChangesCH;
                             responseobf = bfp.ObfuscateChromeFingerprint(browser.Value);
 
                             break;
                         case AllowedBrowsers.MozillaFirefox:
-                            CureentBrowser = ConfigKey.GlobalFGChangesFF;
+                            currentBrowser = ConfigKey.GlobalFGChangesFF;
                             responseobf = bfp.ObfuscateFirefoxFingerprint(browser.Value);
                             break;
                         case AllowedBrowsers.Opera:
-                            CureentBrowser = ConfigKey.GlobalFGChangesOPERA;
+                            currentBrowser = ConfigKey.GlobalFGChangesOPERA;
                             responseobf = bfp.ObfuscateOperaFingerprint(browser.Value);
                             break;
                         default:
@@ -277,7 +277,7 @@ namespace MileZa
                 {
                     // Writes "True" or "False" from Convert.ToString. The switch below then writes
                     // the same value again in lowercase for the same key.
-                    configKeyHelper.Update(CureentBrowser, Convert.ToString(prevObf.Result));
+                    configKeyHelper.Update(currentBrowser, Convert.ToString(prevObf.Result));
                     if (prevObf.Result)
                     {
                         if (IsFingerprintNotify)
@@ -483,7 +483,7 @@ namespace MileZa
                 // model returned below can still have empty fields when the caller reads it. The
                 // continuations run on pool threads and set the bound properties as each query
                 // finishes.
-                Task<List<TopTrackingWebsites>> birthdayMessage = Task.Factory.StartNew<List<TopTrackingWebsites>>(() =>
+                Task<List<TopTrackingWebsites>> topTrackingWebsites = Task.Factory.StartNew<List<TopTrackingWebsites>>(() =>
                 {
                     return midalinHelper.GetTopFiveTrackingWebsites();
                 }).ContinueWith((Task<List<TopTrackingWebsites>> prev) =>
@@ -652,19 +652,19 @@ namespace MileZa
             try
             {
                 configKeyHelper = new ConfigKeyHelper();
-                int cookhavgfromdb = 0;
-                string cookcounttxt = configKeyHelper.GetAppValue(ConfigKey.TotalCookiesCleared);
+                int storedTotal = 0;
+                string storedTotalText = configKeyHelper.GetAppValue(ConfigKey.TotalCookiesCleared);
                 // A missing or non-numeric stored total is treated as 0.
-                bool res = int.TryParse(cookcounttxt, out cookhavgfromdb);
+                bool res = int.TryParse(storedTotalText, out storedTotal);
 
                 // The stored total, the graph counters and the registry are updated only when at
                 // least one cookie was removed.
                 if (totalCookiesCleared > 0)
                 {
                     //update with previous and total as current count.
-                    configKeyHelper.Update(ConfigKey.TotalCookiesCleared, Convert.ToString(cookhavgfromdb + totalCookiesCleared));
+                    configKeyHelper.Update(ConfigKey.TotalCookiesCleared, Convert.ToString(storedTotal + totalCookiesCleared));
                     // update the same in graph
-                    TotalCookieCleared = cookhavgfromdb + totalCookiesCleared;
+                    TotalCookieCleared = storedTotal + totalCookiesCleared;
                     CookieClearedByWeek = CookieClearedByWeek + totalCookiesCleared;
                     CookieClearedToday = CookieClearedToday + totalCookiesCleared;
                     RecordCookiesLastCleared();
@@ -672,11 +672,11 @@ namespace MileZa
                     var regHandle = Registry.CurrentUser.OpenSubKey(MileZa.ModelHelper.Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true);
                     if (regHandle != null)
                     {
-                        int oldP_ACTD = 0;
+                        int previousCookiesCleared = 0;
                         // p_atcd keeps a running total across runs. For example, a stored 300 plus
                         // 105 removed now gives 405, written as a number value.
-                        int.TryParse(Convert.ToString(regHandle.GetValue("p_atcd")), out oldP_ACTD);
-                        regHandle.SetValue("p_atcd", (totalCookiesCleared + oldP_ACTD));
+                        int.TryParse(Convert.ToString(regHandle.GetValue("p_atcd")), out previousCookiesCleared);
+                        regHandle.SetValue("p_atcd", (totalCookiesCleared + previousCookiesCleared));
                         regHandle.Close();
                     }
                 }
@@ -750,17 +750,17 @@ namespace MileZa
             try
             {
                 configKeyHelper = new ConfigKeyHelper();
-                int cookhavgfromdb = 0;
-                string cookcounttxt = configKeyHelper.GetAppValue(ConfigKey.TotalCookiesCleared);
+                int storedTotal = 0;
+                string storedTotalText = configKeyHelper.GetAppValue(ConfigKey.TotalCookiesCleared);
                 // A missing or non-numeric stored total is treated as 0.
-                bool res = int.TryParse(cookcounttxt, out cookhavgfromdb);
+                bool res = int.TryParse(storedTotalText, out storedTotal);
 
                 if (totalCookiesCleared > 0)
                 {
                     //update with previous and total as current count.
-                    configKeyHelper.Update(ConfigKey.TotalCookiesCleared, Convert.ToString(cookhavgfromdb + totalCookiesCleared));
+                    configKeyHelper.Update(ConfigKey.TotalCookiesCleared, Convert.ToString(storedTotal + totalCookiesCleared));
                     // update the same in graph
-                    TotalCookieCleared = cookhavgfromdb + totalCookiesCleared;
+                    TotalCookieCleared = storedTotal + totalCookiesCleared;
                     CookieClearedByWeek = CookieClearedByWeek + totalCookiesCleared;
                     CookieClearedToday = CookieClearedToday + totalCookiesCleared;
                     RecordCookiesLastCleared();
@@ -768,10 +768,10 @@ namespace MileZa
                     var regHandle = Registry.CurrentUser.OpenSubKey(MileZa.ModelHelper.Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true);
                     if (regHandle != null)
                     {
-                        int oldP_ACTD = 0;
+                        int previousCookiesCleared = 0;
                         // Adds this run's count to the stored p_atcd, the same as for IE.
-                        int.TryParse(Convert.ToString(regHandle.GetValue("p_atcd")), out oldP_ACTD);
-                        regHandle.SetValue("p_atcd", (totalCookiesCleared + oldP_ACTD));
+                        int.TryParse(Convert.ToString(regHandle.GetValue("p_atcd")), out previousCookiesCleared);
+                        regHandle.SetValue("p_atcd", (totalCookiesCleared + previousCookiesCleared));
                         regHandle.Close();
                     }
                     // FCCC is written only for FreeUnlimited. Because fccc starts at 0, the value
@@ -779,11 +779,11 @@ namespace MileZa
                     if (MIDALINVersion == EnumHelper.MIDALINVersion.FreeUnlimited)
                     {
                         int fccc = 0;
-                        var regHandlefddc = Registry.CurrentUser.OpenSubKey(MileZa.ModelHelper.Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true);
-                        if (regHandlefddc != null)
+                        var regHandleFccc = Registry.CurrentUser.OpenSubKey(MileZa.ModelHelper.Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true);
+                        if (regHandleFccc != null)
                         {                            
-                            regHandlefddc.SetValue(EnumHelper.MIDALINRegistryEntries.FCCC.ToString(), Convert.ToString(fccc + totalCookiesCleared));
-                            regHandlefddc.Close();
+                            regHandleFccc.SetValue(EnumHelper.MIDALINRegistryEntries.FCCC.ToString(), Convert.ToString(fccc + totalCookiesCleared));
+                            regHandleFccc.Close();
                         }
                     }
                 }

@@ -147,20 +147,20 @@ namespace MileZa
                                         bool isCHRequired = tskBrowserInstallationStatus.Result.Chrome ? CHSchedulerOption == SchedulerOptions.EveryHour : true;
                                         bool isFFRequired = tskBrowserInstallationStatus.Result.Firefox ? FFSchedulerOption == SchedulerOptions.EveryHour : true;
                                         bool isOperaRequired = tskBrowserInstallationStatus.Result.Opera ? OperaSchedulerOption == SchedulerOptions.EveryHour : true;
-                                        bool branch = false;
+                                        bool isDone = false;
 
                                         if (isIERequired && isEdgeRequired && isCHRequired && isFFRequired && isOperaRequired)
                                         {
                                             CookieSchedulerStatus = SchedulerStatus.Complete;
-                                            branch = true;
+                                            isDone = true;
                                         }
 
                                         if (CHSchedulerOption == 0 && FFSchedulerOption == 0 && OperaSchedulerOption == 0 && IESchedulerOption == 0 && EdgeSchedulerOption == SchedulerOptions.Never)
                                         {
                                             CookieSchedulerStatus = SchedulerStatus.Off;
-                                            branch = true;
+                                            isDone = true;
                                         }
-                                        if (!branch)
+                                        if (!isDone)
                                             CookieSchedulerStatus = SchedulerStatus.Partial;
 
                                         return prev.Result;

@@ -115,16 +115,16 @@ namespace MileZa
 
                     // A second running sum is kept in the registry. If the key does not exist,
                     // this step is skipped without error.
-                    using (RegistryKey key12 = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
+                    using (RegistryKey uninstallKey = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
                     {
-                        if (key12 != null)
+                        if (uninstallKey != null)
                         {
                             int previousCookiesCleared;
                             // A missing or non-numeric value parses to 0.
-                            int.TryParse(Convert.ToString(key12.GetValue("p_atcd")), out previousCookiesCleared);
+                            int.TryParse(Convert.ToString(uninstallKey.GetValue("p_atcd")), out previousCookiesCleared);
                             // An int argument is stored as a REG_DWORD.
-                            key12.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
-                            key12.Close();
+                            uninstallKey.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
+                            uninstallKey.Close();
                         }
                     }
                 }
@@ -193,14 +193,14 @@ namespace MileZa
                     CookieClearedToday += totalCookiesCleared;
                     RecordCookiesLastCleared();
 
-                    using (RegistryKey key12 = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
+                    using (RegistryKey uninstallKey = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
                     {
-                        if (key12 != null)
+                        if (uninstallKey != null)
                         {
                             int previousCookiesCleared;
-                            int.TryParse(Convert.ToString(key12.GetValue("p_atcd")), out previousCookiesCleared);
-                            key12.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
-                            key12.Close();
+                            int.TryParse(Convert.ToString(uninstallKey.GetValue("p_atcd")), out previousCookiesCleared);
+                            uninstallKey.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
+                            uninstallKey.Close();
                         }
                     }
                 }
@@ -269,14 +269,14 @@ namespace MileZa
                     CookieClearedToday += totalCookiesCleared;
                     RecordCookiesLastCleared();
 
-                    using (RegistryKey key12 = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
+                    using (RegistryKey uninstallKey = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
                     {
-                        if (key12 != null)
+                        if (uninstallKey != null)
                         {
                             int previousCookiesCleared;
-                            int.TryParse(Convert.ToString(key12.GetValue("p_atcd")), out previousCookiesCleared);
-                            key12.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
-                            key12.Close();
+                            int.TryParse(Convert.ToString(uninstallKey.GetValue("p_atcd")), out previousCookiesCleared);
+                            uninstallKey.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
+                            uninstallKey.Close();
                         }
                     }
                 }

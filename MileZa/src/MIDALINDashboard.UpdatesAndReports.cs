@@ -33,11 +33,11 @@ namespace MileZa
         /// Gives the lower-case browser name used as an analytics label. An unlisted value or any
         /// failure gives an empty string instead of throwing.
         /// </summary>
-        public string GetBrowserStaticForGA(AllowedBrowsers b)
+        public string GetBrowserStaticForGA(AllowedBrowsers browser)
         {
             try
             {
-                switch (b)
+                switch (browser)
                 {
                     case AllowedBrowsers.GoogleChrome:
                         return Constants.BrowsersStatic.Chrome.ToLower();
@@ -103,14 +103,14 @@ namespace MileZa
                             // characters long is taken as the expected checksum of the downloaded
                             // update file. 64 hex characters is the length of a 256-bit hash.
                             string indexFileUrl = midalinHelper.GetUpdateIndexUrl();
-                            string url = string.Empty;                            
+                            string expectedHash = string.Empty;                            
                             string fileUrl = midalinHelper.GetUpdateDownloadUrl(indexFileUrl);
-                            string[] arr = fileUrl.Split('/');                            
-                            if (arr.Any(a => a.Length == 64))
-                                url = arr.FirstOrDefault(a => a.Length == 64);
+                            string[] urlSegments = fileUrl.Split('/');                            
+                            if (urlSegments.Any(a => a.Length == 64))
+                                expectedHash = urlSegments.FirstOrDefault(a => a.Length == 64);
                             string fileHash = midalinHelper.GetChecksum(Uc.UpdateFile);
                             // Case-insensitive, so upper- and lower-case hex both match.
-                            if (string.Equals(fileHash, url, StringComparison.OrdinalIgnoreCase))
+                            if (string.Equals(fileHash, expectedHash, StringComparison.OrdinalIgnoreCase))
                             {
                                 // The update proceeds only on OK. Cancelling leaves the downloaded
                                 // file in place and the application running.
@@ -360,8 +360,8 @@ namespace MileZa
 
                 // Blank and whitespace-only lines are not counted. This runs on the caller's
                 // thread while the tasks above are still running.
-                string[] wllist = midalinHelper.ReadFileFromPath(Constants.LocalAppDataFolder.LocalAppDataMIDALINPath + "\\CalriVoFiles\\CookieWhitelist.txt").ToArray();
-                CookieWhiteListCount = wllist.Where(x => !String.IsNullOrWhiteSpace(x)).Count();
+                string[] whitelistLines = midalinHelper.ReadFileFromPath(Constants.LocalAppDataFolder.LocalAppDataMIDALINPath + "\\CalriVoFiles\\CookieWhitelist.txt").ToArray();
+                CookieWhiteListCount = whitelistLines.Where(x => !String.IsNullOrWhiteSpace(x)).Count();
             }
             catch (Exception ex)
             {
@@ -603,10 +603,10 @@ namespace MileZa
                 Task.Factory.StartNew(() => midalinHelper.ResetTrackingAttempt())
                 .ContinueWith((p) =>
                 {
-                    int? cwc = midalinHelper.GetWeeklyCookiesCleared();
-                    int? ctod = midalinHelper.GetCookiesClearedToday();
-                    this.CookieClearedByWeek = cwc != null ? (int)cwc : 0;
-                    this.CookieClearedToday = ctod != null ? (int)ctod : 0;
+                    int? clearedThisWeek = midalinHelper.GetWeeklyCookiesCleared();
+                    int? clearedToday = midalinHelper.GetCookiesClearedToday();
+                    this.CookieClearedByWeek = clearedThisWeek != null ? (int)clearedThisWeek : 0;
+                    this.CookieClearedToday = clearedToday != null ? (int)clearedToday : 0;
                     return midalinHelper.GetTrackingAttemptCount();
                 })
                 .ContinueWith((prev) =>
@@ -678,10 +678,10 @@ namespace MileZa
                     else
                     {
                         lstTopFiveTrackingSites.Items?.Clear();
-                        foreach (var TFTS in TopFiveTrackingSites)
+                        foreach (var site in TopFiveTrackingSites)
                         {
-                            TFTS.SiteWeightage = ((double)TFTS.TrackingCount / (double)MaxWeightage) * 176;
-                            lstTopFiveTrackingSites.Items.Add(TFTS);
+                            site.SiteWeightage = ((double)site.TrackingCount / (double)MaxWeightage) * 176;
+                            lstTopFiveTrackingSites.Items.Add(site);
                         }
                     }
                     IsEmptyTopTrackingPanel = lstTopFiveTrackingSites?.Items.Count < 1;

@@ -807,8 +807,8 @@ namespace MileZa
                 // AutoReset releases one waiter per Set. Creating a handle with an existing name
                 // attaches to the same event.
                 EventWaitHandle h = new EventWaitHandle(false, EventResetMode.AutoReset, "MIDALIN-GLOBAL_CloseApplication");
-                WaitHandle[] waitHndle = new WaitHandle[] { h };
-                if (WaitHandle.WaitAny(waitHndle) == 0)
+                WaitHandle[] waitHandles = new WaitHandle[] { h };
+                if (WaitHandle.WaitAny(waitHandles) == 0)
                 {
                     this.Dispatcher.BeginInvoke(new Action(() => {
                         CloseTrackOFF();
@@ -830,9 +830,9 @@ namespace MileZa
             try
             {
                 EventWaitHandle h = new EventWaitHandle(false, EventResetMode.AutoReset, "MIDALIN-GLOBAL_SetForeground");
-                WaitHandle[] waitHndle = new WaitHandle[] { h };
+                WaitHandle[] waitHandles = new WaitHandle[] { h };
                 
-                if (WaitHandle.WaitAny(waitHndle) == 0)
+                if (WaitHandle.WaitAny(waitHandles) == 0)
                 {
                     this.Dispatcher.BeginInvoke(new Action(() => {
                         System.Windows.Application.Current.MainWindow.ShowInTaskbar = true;
@@ -858,9 +858,9 @@ namespace MileZa
             try
             {
                 EventWaitHandle h = new EventWaitHandle(false, EventResetMode.AutoReset, "MIDALIN-GLOBAL_HideAppSystemTray");
-                WaitHandle[] waitHndle = new WaitHandle[] { h };
+                WaitHandle[] waitHandles = new WaitHandle[] { h };
                 
-                if (WaitHandle.WaitAny(waitHndle) == 0)
+                if (WaitHandle.WaitAny(waitHandles) == 0)
                 {
                     this.Dispatcher.BeginInvoke(new Action(() => {
                         gaHelper.EventActionCallout(CurrentScreenName, Constants.GAConfig.EventCategory.System, Constants.GAConfig.EventAction.Hide, "", "", GetGACDParameters());
