@@ -155,7 +155,7 @@ namespace MileZa
                                             isDone = true;
                                         }
 
-                                        if (CHSchedulerOption == 0 && FFSchedulerOption == 0 && OperaSchedulerOption == 0 && IESchedulerOption == 0 && EdgeSchedulerOption == SchedulerOptions.Never)
+                                        if (CHSchedulerOption == SchedulerOptions.Never && FFSchedulerOption == SchedulerOptions.Never && OperaSchedulerOption == SchedulerOptions.Never && IESchedulerOption == SchedulerOptions.Never && EdgeSchedulerOption == SchedulerOptions.Never)
                                         {
                                             CookieSchedulerStatus = SchedulerStatus.Off;
                                             isDone = true;

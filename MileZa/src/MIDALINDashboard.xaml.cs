@@ -519,8 +519,8 @@ namespace MileZa
             midalinEntriesHelper = new ModelHelper.MIDALINEntriesHelper();
             midalinRegistryHelper = new SDK.Helper.RegistryHelper();
             BrowserVersion = new Dictionary<Models.AllowedBrowsers, string>();
-            _trackingFilterTypeValue = 0;
-            _trackingFilterTimeValue = 3;
+            _trackingFilterTypeValue = (int)TrackingFilterType.All;
+            _trackingFilterTimeValue = (int)TrackingFilterTime.AllTime;
             _options = MIDALINLanguages.English;
             _isBrowserEnabled = true;
             _isUnProtectedBrowserAvailable = true;
