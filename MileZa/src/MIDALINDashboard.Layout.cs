@@ -381,7 +381,6 @@ namespace MileZa
                             // The language is written before the new instance starts, so the
                             // restarted process reads it.
                             App.UpdateLanguageRegistryEntry((MileZa.ModelHelper.MIDALINLanguages)ComboBoxSelectLanguage.SelectedItem);
-                            string chkParam = "\"" + Application.ResourceAssembly.Location + "\" " + ApplicationConst.IsToRestart;
                             ProcessStartInfo info = new ProcessStartInfo(Application.ResourceAssembly.Location);
                             info.CreateNoWindow = true;
                             info.UseShellExecute = true;

@@ -655,7 +655,7 @@ namespace MileZa
                 int storedTotal = 0;
                 string storedTotalText = configKeyHelper.GetAppValue(ConfigKey.TotalCookiesCleared);
                 // A missing or non-numeric stored total is treated as 0.
-                bool res = int.TryParse(storedTotalText, out storedTotal);
+                int.TryParse(storedTotalText, out storedTotal);
 
                 // The stored total, the graph counters and the registry are updated only when at
                 // least one cookie was removed.
@@ -753,7 +753,7 @@ namespace MileZa
                 int storedTotal = 0;
                 string storedTotalText = configKeyHelper.GetAppValue(ConfigKey.TotalCookiesCleared);
                 // A missing or non-numeric stored total is treated as 0.
-                bool res = int.TryParse(storedTotalText, out storedTotal);
+                int.TryParse(storedTotalText, out storedTotal);
 
                 if (totalCookiesCleared > 0)
                 {

@@ -100,7 +100,7 @@ namespace MileZa
                 string totalCookies = configKeyHelper.GetAppValue(Constants.ConfigKey.TotalCookiesCleared);
                 // A missing or non-numeric stored total leaves totalCookiesRemoved at 0, so the
                 // total restarts from this run's count.
-                var totalCookiesCount = int.TryParse(totalCookies, out totalCookiesRemoved);
+                int.TryParse(totalCookies, out totalCookiesRemoved);
                 // Storage and counters are written only when something was cleared.
                 if (totalCookiesCleared > 0)
                 {
@@ -184,7 +184,7 @@ namespace MileZa
                 configKeyHelper = new ConfigKeyHelper();
                 int totalCookiesRemoved = 0;
                 string totalCookies = configKeyHelper.GetAppValue(Constants.ConfigKey.TotalCookiesCleared);
-                var totalCookiesCount = int.TryParse(totalCookies, out totalCookiesRemoved);
+                int.TryParse(totalCookies, out totalCookiesRemoved);
                 if (totalCookiesCleared > 0)
                 {
                     configKeyHelper.Update(Constants.ConfigKey.TotalCookiesCleared, Convert.ToString(totalCookiesRemoved + totalCookiesCleared));
@@ -260,7 +260,7 @@ namespace MileZa
                 configKeyHelper = new ConfigKeyHelper();
                 int totalCookiesRemoved = 0;
                 string totalCookies = configKeyHelper.GetAppValue(Constants.ConfigKey.TotalCookiesCleared);
-                var totalCookiesCount = int.TryParse(totalCookies, out totalCookiesRemoved);
+                int.TryParse(totalCookies, out totalCookiesRemoved);
                 if (totalCookiesCleared > 0)
                 {
                     configKeyHelper.Update(Constants.ConfigKey.TotalCookiesCleared, Convert.ToString(totalCookiesRemoved + totalCookiesCleared));
@@ -543,7 +543,6 @@ namespace MileZa
                     Task.Factory.StartNew(() => GetDashboardDetails()
   ).ContinueWith(prev =>
   {
-      string uninstall = string.Empty;
       UpdateAndResetTrackingCount();
   }, TaskScheduler.FromCurrentSynchronizationContext());
 

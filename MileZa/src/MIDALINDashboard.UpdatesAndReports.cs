@@ -392,9 +392,6 @@ namespace MileZa
                             FingerprintChangesReport.Clear();
                         if (prev.Result?.Count > 0)
                         {
-                            DateTime today = DateTime.Now.Date;
-                            int CountFPC = prev.Result.Count(c => c.ObfuscatedDateTime > today);
-
                             for (int i = 0; i < total; i++)
                             {
                                 prev.Result[i].ObfuscationStatus = midalinHelper.GetTrackingDateTimeStatus(prev.Result[i].ObfuscatedDateTime);
@@ -568,7 +565,7 @@ namespace MileZa
                         lstPotentialTrackingActivityList.Visibility = Visibility.Visible;
                         for (int i = 0; i < total; i++)
                         {
-                            prev.Result[i].IsNew = lastChecked < prev.Result[i].TrackingDateTime; ;
+                            prev.Result[i].IsNew = lastChecked < prev.Result[i].TrackingDateTime;
                             prev.Result[i].TrackingDateTimeStatus = midalinHelper.GetTrackingDateTimeStatus(prev.Result[i].TrackingDateTime);
                             lstPotentialTrackingActivityList.Items.Add(prev.Result[i]);
                         }
@@ -680,7 +677,7 @@ namespace MileZa
                         lstTopFiveTrackingSites.Items?.Clear();
                         foreach (var site in TopFiveTrackingSites)
                         {
-                            site.SiteWeightage = ((double)site.TrackingCount / (double)MaxWeightage) * 176;
+                            site.SiteWeightage = ((double)site.TrackingCount / MaxWeightage) * 176;
                             lstTopFiveTrackingSites.Items.Add(site);
                         }
                     }
