@@ -361,7 +361,7 @@ namespace MileZa
                 var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(RegistryPath.UninstallMIDALINTimeVersionPath);
                 string timeNow = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss:zzz");
                 string guid = GetRandomString();
-                string emailPath = configKeyHelper.GetAppValue("UserEmail");
+                string userEmail = configKeyHelper.GetAppValue("UserEmail");
                 if (key == null)
                 {
                     string productVersion = GetProductVersion();
@@ -377,7 +377,7 @@ namespace MileZa
 
                     string url = AddressSetting("MILEZA_REPORT_URI", "https://127.0.0.1") + "/reportfirstrun.php";
                     string result = "";
-                    string data = "InstallDate=" + Uri.EscapeDataString(timeNow) + "&Version=" + Uri.EscapeDataString(productVersion) + "&Location=Elite-18" + "&GUID=" + guid + "&Email=" + Uri.EscapeDataString(emailPath);
+                    string data = "InstallDate=" + Uri.EscapeDataString(timeNow) + "&Version=" + Uri.EscapeDataString(productVersion) + "&Location=Elite-18" + "&GUID=" + guid + "&Email=" + Uri.EscapeDataString(userEmail);
                     using (WebClient client = new WebClient())
                     {
                         client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
@@ -479,11 +479,11 @@ namespace MileZa
             try
             {
                 var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(RegistryPath.UninstallMIDALINTimeVersionPath);
-                string emailPath = configKeyHelper.GetAppValue("UserEmail");
+                string userEmail = configKeyHelper.GetAppValue("UserEmail");
                 string guid = key.GetValue("GUID").ToString();
                 string url = AddressSetting("MILEZA_REPORT_URI", "https://127.0.0.1") + "/reportrevwire.php";
                 string result = "";
-                string data = "GUID=" + guid + "&Email=" + Uri.EscapeDataString(emailPath);
+                string data = "GUID=" + guid + "&Email=" + Uri.EscapeDataString(userEmail);
                 using (WebClient client = new WebClient())
                 {
                     client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
