@@ -29,13 +29,13 @@ namespace MileZa
 {
     public partial class MIDALINDashboard : Window, INotifyPropertyChanged
     {
-        public ObservableCollection<ObfuscationDetails> FingurePrintChangesReport
+        public ObservableCollection<ObfuscationDetails> FingerprintChangesReport
         {
-            get { return _fingurePrintChangesReport; }
+            get { return _fingerprintChangesReport; }
             set
             {
-                _fingurePrintChangesReport = value;
-                OnPropertyChanged("FingurePrintChangesReport");
+                _fingerprintChangesReport = value;
+                OnPropertyChanged("FingerprintChangesReport");
             }
         }
 
@@ -341,19 +341,19 @@ namespace MileZa
             }
         }
 
-        public bool IsStartAppAtSysteBoot
+        public bool IsStartAppAtSystemBoot
         {
             get
             {
-                return _isStartAppAtSysteBoot;
+                return _isStartAppAtSystemBoot;
             }
             set
             {
                 // The boot-start action runs before the field changes, on every assignment,
                 // including a repeat of the current value.
                 ExecuteAppStartAtSystemBootSettingFunctionality(value);
-                _isStartAppAtSysteBoot = value;
-                OnPropertyChanged("IsStartAppAtSysteBoot");
+                _isStartAppAtSystemBoot = value;
+                OnPropertyChanged("IsStartAppAtSystemBoot");
             }
         }
 
@@ -519,8 +519,8 @@ namespace MileZa
             midalinEntriesHelper = new ModelHelper.MIDALINEntriesHelper();
             midalinRegistryHelper = new SDK.Helper.RegistryHelper();
             BrowserVersion = new Dictionary<Models.AllowedBrowsers, string>();
-            _trackingFilterTypeValue = 0;
-            _trackingFilterTimeValue = 3;
+            _trackingFilterTypeValue = (int)TrackingFilterType.All;
+            _trackingFilterTimeValue = (int)TrackingFilterTime.AllTime;
             _options = MIDALINLanguages.English;
             _isBrowserEnabled = true;
             _isUnProtectedBrowserAvailable = true;
@@ -583,7 +583,7 @@ namespace MileZa
                         notifyIcon.TrayMouseDoubleClick += (s, e) => { ShowInTaskbar = true; Show(); WindowState = WindowState.Normal; };
 
                         TrackingActivityReport = new ObservableCollection<TrackingDetails>();
-                        FingurePrintChangesReport = new ObservableCollection<ObfuscationDetails>();
+                        FingerprintChangesReport = new ObservableCollection<ObfuscationDetails>();
 
                         // Columns are added before EnsureDBEntries so anything it writes finds the
                         // schema in place.
@@ -671,7 +671,7 @@ namespace MileZa
                                 .ContinueWith(prev =>
                                     {
                                         if (MIDALINVersion != EnumHelper.MIDALINVersion.Basic)
-                                            Task.Factory.StartNew(() => { EventListnerForMIDALINActivation(); });
+                                            Task.Factory.StartNew(() => { EventListenerForMIDALINActivation(); });
                                     });
                             }
 
@@ -807,8 +807,8 @@ namespace MileZa
                 // AutoReset releases one waiter per Set. Creating a handle with an existing name
                 // attaches to the same event.
                 EventWaitHandle h = new EventWaitHandle(false, EventResetMode.AutoReset, "MIDALIN-GLOBAL_CloseApplication");
-                WaitHandle[] waitHndle = new WaitHandle[] { h };
-                if (WaitHandle.WaitAny(waitHndle) == 0)
+                WaitHandle[] waitHandles = new WaitHandle[] { h };
+                if (WaitHandle.WaitAny(waitHandles) == 0)
                 {
                     this.Dispatcher.BeginInvoke(new Action(() => {
                         CloseTrackOFF();
@@ -830,9 +830,9 @@ namespace MileZa
             try
             {
                 EventWaitHandle h = new EventWaitHandle(false, EventResetMode.AutoReset, "MIDALIN-GLOBAL_SetForeground");
-                WaitHandle[] waitHndle = new WaitHandle[] { h };
+                WaitHandle[] waitHandles = new WaitHandle[] { h };
                 
-                if (WaitHandle.WaitAny(waitHndle) == 0)
+                if (WaitHandle.WaitAny(waitHandles) == 0)
                 {
                     this.Dispatcher.BeginInvoke(new Action(() => {
                         System.Windows.Application.Current.MainWindow.ShowInTaskbar = true;
@@ -858,9 +858,9 @@ namespace MileZa
             try
             {
                 EventWaitHandle h = new EventWaitHandle(false, EventResetMode.AutoReset, "MIDALIN-GLOBAL_HideAppSystemTray");
-                WaitHandle[] waitHndle = new WaitHandle[] { h };
+                WaitHandle[] waitHandles = new WaitHandle[] { h };
                 
-                if (WaitHandle.WaitAny(waitHndle) == 0)
+                if (WaitHandle.WaitAny(waitHandles) == 0)
                 {
                     this.Dispatcher.BeginInvoke(new Action(() => {
                         gaHelper.EventActionCallout(CurrentScreenName, Constants.GAConfig.EventCategory.System, Constants.GAConfig.EventAction.Hide, "", "", GetGACDParameters());

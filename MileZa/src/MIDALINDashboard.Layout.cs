@@ -133,7 +133,7 @@ namespace MileZa
             {
                 // This is true only when every browser schedule is Never. p_atacc is then written
                 // as 0, otherwise as 1.
-                bool isTrue = chSchedulerOption == SchedulerOptions.Never
+                bool allNever = chSchedulerOption == SchedulerOptions.Never
                        && ffSchedulerOption == SchedulerOptions.Never
                        && edgeSchedulerOption == SchedulerOptions.Never
                        && ieSchedulerOption == SchedulerOptions.Never
@@ -143,7 +143,7 @@ namespace MileZa
 
                 if (uninstallMIDALINTimeVersionKey != null)
                 {
-                    uninstallMIDALINTimeVersionKey.SetValue("p_atacc", isTrue ? 0 : 1);
+                    uninstallMIDALINTimeVersionKey.SetValue("p_atacc", allNever ? 0 : 1);
                     uninstallMIDALINTimeVersionKey.Close();
                 }
             }
@@ -174,7 +174,7 @@ namespace MileZa
                 _isMinimizedAtStart = Convert.ToBoolean(dict[ConfigKey.MinimizedAtStart]);
                 _isFingerprintNotify = Convert.ToBoolean(dict[ConfigKey.IsFingerprintNotify]);
                 _isTrackingNotify = Convert.ToBoolean(dict[ConfigKey.IsTrackingNotify]);
-                _isStartAppAtSysteBoot = Convert.ToBoolean(dict[ConfigKey.StartMIDALINAtBoot]);
+                _isStartAppAtSystemBoot = Convert.ToBoolean(dict[ConfigKey.StartMIDALINAtBoot]);
             }
             catch (Exception exp)
             {
@@ -185,8 +185,8 @@ namespace MileZa
         /// <summary>
         /// This method is to add registry entries to start MIDALIN AntiTrack application at system boot.
         /// </summary>
-        /// <param name="isTrue">true:enable ,false:disable</param>
-        private void ExecuteAppStartAtSystemBootSettingFunctionality(bool isTrue)
+        /// <param name="enable">true:enable ,false:disable</param>
+        private void ExecuteAppStartAtSystemBootSettingFunctionality(bool enable)
         {
             try
             {
@@ -196,7 +196,7 @@ namespace MileZa
                 {
                     // The setting is saved before the boot entry is written, so it changes even
                     // when the registry or schtasks step fails.
-                    configKeyHelper.Update(ConfigKey.StartMIDALINAtBoot, isTrue.ToString());
+                    configKeyHelper.Update(ConfigKey.StartMIDALINAtBoot, enable.ToString());
                     //for Windows XP the logic is saving application path with registry Run/calrivo
                     //for above window security check was blocking any registry entry so used a different approach using schtask with xml
                     if (machineConfig.IndexOf("Windows XP", StringComparison.InvariantCultureIgnoreCase) > -1 || machineConfig.IndexOf("Vista", StringComparison.InvariantCultureIgnoreCase) > -1)
@@ -211,7 +211,7 @@ namespace MileZa
                         }
 
                         Dictionary<string, string> dict = new Dictionary<string, string> {
-                        { "CalriVo",isTrue? "\"" + Directory.GetCurrentDirectory()+"\\CalriVoStart.lnk\"":" " }
+                        { "CalriVo",enable? "\"" + Directory.GetCurrentDirectory()+"\\CalriVoStart.lnk\"":" " }
                     };
                         midalinRegistryHelper.WriteRegistryKey(ref dict, regApp);
                     }
@@ -221,13 +221,13 @@ namespace MileZa
                         // path kills the process; /C lets cmd exit, so WaitForExit on the disable
                         // path returns. /f overwrites an existing task on create and skips the
                         // confirmation prompt on delete.
-                        string command = isTrue ? "/K schtasks /create /xml \"" + Directory.GetCurrentDirectory() + "\\CalriVoStart.xml\" /TN \\Microsoft\\Windows\\CalriVo\\CalriVoStart /f"
+                        string command = enable ? "/K schtasks /create /xml \"" + Directory.GetCurrentDirectory() + "\\CalriVoStart.xml\" /TN \\Microsoft\\Windows\\CalriVo\\CalriVoStart /f"
                                             : "/C schtasks /delete /TN \\Microsoft\\Windows\\CalriVo\\CalriVoStart /f";
                         var process = new Process();
                         //for disabling we need to wait or else it wont disable ,but for enabling we need to kill the process
                         process.StartInfo = new ProcessStartInfo() { WindowStyle = ProcessWindowStyle.Hidden, FileName = "cmd.exe", Verb = "runas", Arguments = command };
                         process.Start();
-                        if (!isTrue)
+                        if (!enable)
                         {
                             process.WaitForExit();
                             process.Close();
@@ -366,11 +366,11 @@ namespace MileZa
                     // restart happens. IsApplicationLaunch is cleared after the first change.
                     if (!IsApplicationLaunch && MileZa.ModelHelper.Constants.Dictionary.LanguageDictionary != null)
                     {
-                        MIDALIN_AlertPopup Panel = new MIDALIN_AlertPopup(this, Convert.ToString(MileZa.ModelHelper.Constants.Dictionary.LanguageDictionary["ChangeApplicationLanguage"]), Convert.ToString(MileZa.ModelHelper.Constants.Dictionary.LanguageDictionary["AreSureToChangeApplicationLanguage"]))
+                        MIDALIN_AlertPopup confirmPopup = new MIDALIN_AlertPopup(this, Convert.ToString(MileZa.ModelHelper.Constants.Dictionary.LanguageDictionary["ChangeApplicationLanguage"]), Convert.ToString(MileZa.ModelHelper.Constants.Dictionary.LanguageDictionary["AreSureToChangeApplicationLanguage"]))
                         {
                             Owner = this
                         };
-                        OKSelected = Panel.ShowDialog();
+                        OKSelected = confirmPopup.ShowDialog();
                     }
                     // ShowDialog returns null or false when the popup is dismissed; both are
                     // treated as a refusal.
@@ -381,7 +381,6 @@ namespace MileZa
                             // The language is written before the new instance starts, so the
                             // restarted process reads it.
                             App.UpdateLanguageRegistryEntry((MileZa.ModelHelper.MIDALINLanguages)ComboBoxSelectLanguage.SelectedItem);
-                            string chkParam = "\"" + Application.ResourceAssembly.Location + "\" " + ApplicationConst.IsToRestart;
                             ProcessStartInfo info = new ProcessStartInfo(Application.ResourceAssembly.Location);
                             info.CreateNoWindow = true;
                             info.UseShellExecute = true;
@@ -526,7 +525,7 @@ namespace MileZa
             if (MIDALINVersion != MIDALINVersion.Basic)
                 Task.Factory.StartNew(() =>
                 {
-                    EventListnerForMIDALINActivation();
+                    EventListenerForMIDALINActivation();
                 });
         }
 
@@ -602,7 +601,7 @@ namespace MileZa
         internal ComboBox ComboBoxFilterTime;
         internal ListBox ListBoxTrackingActivityReport;
         internal Hyperlink btnClearFingerprintChanges;
-        internal ListBox ListBoxFingurePrintChangesReport;
+        internal ListBox ListBoxFingerprintChangesReport;
         internal TabItem tabReportsPrivacyScore;
         internal TabItem tabItmSettings;
         internal TextBlock TextBlockSelectLanguage;
@@ -819,13 +818,13 @@ namespace MileZa
             btnClearFingerprintChanges.Click += btnClearFingerprintChanges_Click;
             TextBlock clearFingerprintChangesText = new TextBlock();
             clearFingerprintChangesText.Inlines.Add(btnClearFingerprintChanges);
-            ListBoxFingurePrintChangesReport = new ListBox { DisplayMemberPath = nameof(SDK.Model.ObfuscationDetails.ObfuscationStatus), MaxHeight = 150 };
-            ListBoxFingurePrintChangesReport.SetBinding(ItemsControl.ItemsSourceProperty, nameof(FingurePrintChangesReport));
-            ListBoxFingurePrintChangesReport.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(ListBoxFingurePrintChangesReport_ScrollChanged));
+            ListBoxFingerprintChangesReport = new ListBox { DisplayMemberPath = nameof(SDK.Model.ObfuscationDetails.ObfuscationStatus), MaxHeight = 150 };
+            ListBoxFingerprintChangesReport.SetBinding(ItemsControl.ItemsSourceProperty, nameof(FingerprintChangesReport));
+            ListBoxFingerprintChangesReport.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(ListBoxFingerprintChangesReport_ScrollChanged));
             tabReportsTrackingFingerprint = new TabItem
             {
                 Header = "Tracking and fingerprint",
-                Content = new StackPanel { Children = { TrackingActivityPanel, clearFingerprintChangesText, ListBoxFingurePrintChangesReport } }
+                Content = new StackPanel { Children = { TrackingActivityPanel, clearFingerprintChangesText, ListBoxFingerprintChangesReport } }
             };
             // one card for each part of the score; a click runs PrivacyScoreCardClickCommand with the card's type (OnPrivacyScoreCardClickCommand)
             tabReportsPrivacyScore = new TabItem
@@ -858,7 +857,7 @@ namespace MileZa
             ComboBoxTrackingAttemptFrequency = new ComboBox { ItemsSource = Enum.GetValues(typeof(TrackingAttemptFrequency)) };
             ComboBoxTrackingAttemptFrequency.SetBinding(ComboBox.SelectedItemProperty, nameof(TrackingAttemptInterval));
             chkStartAppBootup = new CheckBox { Content = "Start with Windows" };
-            chkStartAppBootup.SetBinding(CheckBox.IsCheckedProperty, nameof(IsStartAppAtSysteBoot));
+            chkStartAppBootup.SetBinding(CheckBox.IsCheckedProperty, nameof(IsStartAppAtSystemBoot));
             btnInfoStartAppBootup = new Button { Content = "?", ToolTip = "Starts the program when you sign in to Windows." };
             CheckBoxMinimize = new CheckBox { Content = "Start minimized" };
             CheckBoxMinimize.SetBinding(CheckBox.IsCheckedProperty, nameof(IsMinimizedAtStart));

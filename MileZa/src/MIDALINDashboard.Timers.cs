@@ -100,7 +100,7 @@ namespace MileZa
                 string totalCookies = configKeyHelper.GetAppValue(Constants.ConfigKey.TotalCookiesCleared);
                 // A missing or non-numeric stored total leaves totalCookiesRemoved at 0, so the
                 // total restarts from this run's count.
-                var totalCookiesCount = int.TryParse(totalCookies, out totalCookiesRemoved);
+                int.TryParse(totalCookies, out totalCookiesRemoved);
                 // Storage and counters are written only when something was cleared.
                 if (totalCookiesCleared > 0)
                 {
@@ -115,16 +115,16 @@ namespace MileZa
 
                     // A second running sum is kept in the registry. If the key does not exist,
                     // this step is skipped without error.
-                    using (RegistryKey key12 = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
+                    using (RegistryKey uninstallKey = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
                     {
-                        if (key12 != null)
+                        if (uninstallKey != null)
                         {
                             int previousCookiesCleared;
                             // A missing or non-numeric value parses to 0.
-                            int.TryParse(Convert.ToString(key12.GetValue("p_atcd")), out previousCookiesCleared);
+                            int.TryParse(Convert.ToString(uninstallKey.GetValue("p_atcd")), out previousCookiesCleared);
                             // An int argument is stored as a REG_DWORD.
-                            key12.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
-                            key12.Close();
+                            uninstallKey.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
+                            uninstallKey.Close();
                         }
                     }
                 }
@@ -184,7 +184,7 @@ namespace MileZa
                 configKeyHelper = new ConfigKeyHelper();
                 int totalCookiesRemoved = 0;
                 string totalCookies = configKeyHelper.GetAppValue(Constants.ConfigKey.TotalCookiesCleared);
-                var totalCookiesCount = int.TryParse(totalCookies, out totalCookiesRemoved);
+                int.TryParse(totalCookies, out totalCookiesRemoved);
                 if (totalCookiesCleared > 0)
                 {
                     configKeyHelper.Update(Constants.ConfigKey.TotalCookiesCleared, Convert.ToString(totalCookiesRemoved + totalCookiesCleared));
@@ -193,14 +193,14 @@ namespace MileZa
                     CookieClearedToday += totalCookiesCleared;
                     RecordCookiesLastCleared();
 
-                    using (RegistryKey key12 = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
+                    using (RegistryKey uninstallKey = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
                     {
-                        if (key12 != null)
+                        if (uninstallKey != null)
                         {
                             int previousCookiesCleared;
-                            int.TryParse(Convert.ToString(key12.GetValue("p_atcd")), out previousCookiesCleared);
-                            key12.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
-                            key12.Close();
+                            int.TryParse(Convert.ToString(uninstallKey.GetValue("p_atcd")), out previousCookiesCleared);
+                            uninstallKey.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
+                            uninstallKey.Close();
                         }
                     }
                 }
@@ -260,7 +260,7 @@ namespace MileZa
                 configKeyHelper = new ConfigKeyHelper();
                 int totalCookiesRemoved = 0;
                 string totalCookies = configKeyHelper.GetAppValue(Constants.ConfigKey.TotalCookiesCleared);
-                var totalCookiesCount = int.TryParse(totalCookies, out totalCookiesRemoved);
+                int.TryParse(totalCookies, out totalCookiesRemoved);
                 if (totalCookiesCleared > 0)
                 {
                     configKeyHelper.Update(Constants.ConfigKey.TotalCookiesCleared, Convert.ToString(totalCookiesRemoved + totalCookiesCleared));
@@ -269,14 +269,14 @@ namespace MileZa
                     CookieClearedToday += totalCookiesCleared;
                     RecordCookiesLastCleared();
 
-                    using (RegistryKey key12 = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
+                    using (RegistryKey uninstallKey = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallMIDALINTimeVersionPath, true))
                     {
-                        if (key12 != null)
+                        if (uninstallKey != null)
                         {
                             int previousCookiesCleared;
-                            int.TryParse(Convert.ToString(key12.GetValue("p_atcd")), out previousCookiesCleared);
-                            key12.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
-                            key12.Close();
+                            int.TryParse(Convert.ToString(uninstallKey.GetValue("p_atcd")), out previousCookiesCleared);
+                            uninstallKey.SetValue("p_atcd", totalCookiesCleared + previousCookiesCleared);
+                            uninstallKey.Close();
                         }
                     }
                 }
@@ -297,7 +297,7 @@ namespace MileZa
         /// then the timer takes over. Each call subscribes another Tick handler, so it must run
         /// only once.
         /// </summary>
-        public void StratTrackingTimer()
+        public void StartTrackingTimer()
         {
             try
             {
@@ -311,7 +311,7 @@ namespace MileZa
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => StratTrackingTimer");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => StartTrackingTimer");
             }
         }
 
@@ -414,7 +414,7 @@ namespace MileZa
                     max = 60;
                 }
                 // The upper bound is exclusive, so 30 and 60 give 30 to 59 minutes.
-                randomMinutes = GenearateRandomNbr(min, max);
+                randomMinutes = GenerateRandomNumber(min, max);
 
             }
             catch (Exception ex)
@@ -490,7 +490,7 @@ namespace MileZa
         /// Returns a value in [Min, Max). If Min is greater than Max, Random.Next throws and 1 is
         /// returned.
         /// </summary>
-        public int GenearateRandomNbr(int Min, int Max)
+        public int GenerateRandomNumber(int Min, int Max)
         {
             int randomvalue = 1;
             try
@@ -500,12 +500,12 @@ namespace MileZa
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => GenearateRandomNbr");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => GenerateRandomNumber");
             }
             return randomvalue;
         }
 
-        public void StratNetFilterTimer()
+        public void StartNetFilterTimer()
         {
             try
             {
@@ -517,7 +517,7 @@ namespace MileZa
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => StratNetFilterTimer");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => StartNetFilterTimer");
             }
         }
         private void DTSettingsNFWriteNotify(object sender, EventArgs e)
@@ -543,7 +543,6 @@ namespace MileZa
                     Task.Factory.StartNew(() => GetDashboardDetails()
   ).ContinueWith(prev =>
   {
-      string uninstall = string.Empty;
       UpdateAndResetTrackingCount();
   }, TaskScheduler.FromCurrentSynchronizationContext());
 
