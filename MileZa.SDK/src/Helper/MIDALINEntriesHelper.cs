@@ -335,7 +335,7 @@ namespace MileZa.SDK.Helper
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "AEH - ConnectionOpen");
+                Helper.WriteLogEntries(ex, "AEH - ConnectionClose");
             }
         }
     }
