@@ -88,7 +88,7 @@ namespace MileZa
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => ClearCookiesCH => ScheduleClearCookiesICH");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => ClearCookiesCH => ScheduleClearCookiesCH");
             }
 
             try
@@ -176,7 +176,7 @@ namespace MileZa
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => ClearCookiesFF => ScheduleClearCookiesIFF");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => ClearCookiesFF => ScheduleClearCookiesFF");
             }
 
             try

@@ -468,7 +468,7 @@ namespace MileZa
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINDashboard => GetReportTrackingActivityDetils");
+                Helper.WriteLogEntries(ex, "MIDALINDashboard => GetReportTrackingActivityDetails");
             }
         }
         /// <summary>

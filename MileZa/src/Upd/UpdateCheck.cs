@@ -708,7 +708,7 @@ namespace Upd
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "UpdateCheck => ReadProfileString");
+                Helper.WriteLogEntries(ex, "UpdateCheck => ReadProfileInteger");
                 return 0;
             }
         }
