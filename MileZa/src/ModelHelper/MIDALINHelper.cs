@@ -582,7 +582,7 @@ namespace MileZa.ModelHelper
         }
 
         #region Methods - in two steps: get the Language from registry, then get the code from Enum
-        public string GetLanguageCodeBaseOnScienceStandard()
+        public string GetLanguageCodeBasedOnIsoStandard()
         {
             try
             {
@@ -623,7 +623,7 @@ namespace MileZa.ModelHelper
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "MIDALINHelper => GetLanguageCodeBaseOnScienceStandard");
+                Helper.WriteLogEntries(ex, "MIDALINHelper => GetLanguageCodeBasedOnIsoStandard");
                 return "en";
             }
         }
