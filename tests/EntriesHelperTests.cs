@@ -5,7 +5,7 @@ using Xunit;
 namespace MileZa.Tests
 {
     /// <summary>
-    /// The window's queries on the tracking entries (the main window's MIDALINEntriesHelper), on a database made from the schema.
+    /// The window's queries on the tracking entries (MileZa's MIDALINEntriesHelper), on a database made from the schema.
     /// </summary>
     public class EntriesHelperTests
     {

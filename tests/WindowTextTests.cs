@@ -7,7 +7,7 @@ using Xunit;
 namespace MileZa.Tests
 {
     /// <summary>
-    /// The date rules the window's texts rest on (the main window's Extensions).
+    /// The date rules the window's texts rest on (MileZa's Extensions).
     /// </summary>
     public class WindowTextTests
     {
